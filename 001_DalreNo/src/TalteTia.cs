@@ -1,0 +1,67 @@
+using System;
+using System.IO.Pipes;
+using System.Threading.Tasks;
+using RenroZa;
+
+/// <summary>
+/// Console entry point; the process exit code is the ReApplyStatus value from MainAsync, or 1 if
+/// that throws.
+/// </summary>
+internal class TalteTia
+{
+    static void Main(string[] args)
+    {
+        int exitCode = 0;
+        try
+        {
+            // Run the async function synchronously to get its result
+            exitCode = MainAsync().GetAwaiter().GetResult();
+            
+        }
+        catch (Exception ex)
+        {
+            // Catch the uncaught error and report failure
+            exitCode = 1;
+        }
+
+        // Environment.Exit ends the process with exitCode even if foreground threads are still
+        // running.
+        Environment.Exit(exitCode);
+        
+    }
+
+    private static async Task<int> MainAsync()
+    {
+        ReApplyStatus ret = ReApplyStatus.None;
+        try
+        {
+            // The display takes its EDID and profile helpers by constructor, so the controller
+            // works only through this one display object.
+            CDisplay display = new(new CDisplayEDID(), new CAICCDisplayProfile());
+            CDisplayController displayController = new(display);
+
+            Task<bool> displayController_task = displayController.InitializeAsync();
+            await displayController_task;
+
+            Task<ReApplyStatus> GetStatus_Task = displayController.GetStatus();
+            await GetStatus_Task;
+            ret = GetStatus_Task.Result;
+
+            // Reapply runs only for these two states; every other status is returned unchanged as
+            // the exit code.
+            if (ret == ReApplyStatus.DisplayReplaced || ret == ReApplyStatus.GfxDrvReInstalled)
+            {
+                Task<bool> ReApply_Task = displayController.ReApply();
+                await ReApply_Task;
+                // A successful reapply reports None, so a clean run and a no-op run give the same
+                // exit code.
+                ret = ReApply_Task.Result == true ? ReApplyStatus.None : ReApplyStatus.GenericError;
+            }
+        }
+        catch (Exception ex)
+        {
+            ret = ReApplyStatus.GenericError;
+        }
+        return (int)ret;
+    }
+}

@@ -1,0 +1,89 @@
+using DalreNo.AICCPCommon;
+using Microsoft.Win32;
+using System;
+using System.Threading;
+using System.Threading.Tasks;
+using Windows.Devices.Display;
+using Windows.Devices.Display.Core;
+
+namespace DalreNo
+{
+    internal class EDID_READ2
+    {
+        // Default byte array as NIL
+        private byte[,] m_EDIDBytes;
+        // SINGLE TONE IMPLEMENTATION
+        // Make defv volatile as per Double Ckecking Singleton Logic
+        private static volatile EDID_READ2 instance;
+        // Mutex object
+        private static SemaphoreSlim semaphoreSlim = new SemaphoreSlim(1, 1);
+        /// <summary>
+        /// Returns the shared array itself, not a copy.
+        /// </summary>
+        public byte[,] EdidBlock()
+        {
+            return m_EDIDBytes;
+        }
+
+        /// <summary>
+        /// Get EDID information
+        /// </summary>
+        /// <returns></returns>
+        private async Task<bool> Initialize()
+        {
+            bool bStatus = true;
+
+            try
+            {
+                // The table is allocated before the read, so a failed or null read leaves a
+                // zero-filled 2x128 table. Only row 0 is ever filled.
+                m_EDIDBytes = new byte[2, 128];
+
+                /**************** EDID RAW Data Implementation *******************/
+                byte[] EDID_EDID128_RAW_Block0 = await InternalMonitor.GetEDIDBaseBlock();
+
+                if (EDID_EDID128_RAW_Block0 != null)
+                {
+                    // Copies exactly 128 bytes. A shorter returned array throws partway and ends
+                    // in the catch.
+                    for (int bs = 0; bs < 128; bs++)
+                    {
+                        m_EDIDBytes[0, bs] = EDID_EDID128_RAW_Block0[bs];
+                    }
+                }
+            }
+            catch (Exception)
+            {
+                // Instance ignores this result, so callers get the object even on failure.
+                bStatus = false;
+            }
+            return bStatus;
+        }
+
+        private EDID_READ2() { }
+
+        public static async Task<EDID_READ2> Instance()
+        {
+
+            if (instance == null)
+            {
+                // SemaphoreSlim is used because a lock cannot be held across await. The second
+                // null check stops two waiting callers from each building an instance.
+                await semaphoreSlim.WaitAsync();
+                try
+                {
+                    if (instance == null)
+                    {
+                        instance = new EDID_READ2();
+                        await instance.Initialize();
+                    }
+                }
+                finally
+                {
+                    semaphoreSlim.Release(); // Release the semaphore
+                }
+            }
+            return instance;
+        }
+    }
+}
