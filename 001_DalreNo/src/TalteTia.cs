@@ -2,6 +2,7 @@ using System;
 using System.IO.Pipes;
 using System.Threading.Tasks;
 using RenroZa;
+using DalreNo;
 
 /// <summary>
 /// Console entry point; the process exit code is the ReApplyStatus value from MainAsync, or 1 if

@@ -1,6 +1,5 @@
 using System;
 using System.Threading.Tasks;
-using static DalreNo.Common.CConstants;
 
 namespace DalreNo
 {
@@ -20,7 +19,7 @@ namespace DalreNo
             }
             try
             {
-                MHC2 MHC2data;
+                MHC2 MHC2data = new MHC2();
                 // Identity matrix and flat 0x100 gains are placeholders here; the gains are
                 // overwritten later by ApplyMHC2Gain.
                 MHC2data.MinLuminance = 0.5;
@@ -568,7 +567,7 @@ namespace DalreNo
             MHC2WGAIN mHC2WGAIN = new MHC2WGAIN();
             try
             {
-                Color_space_info COLORSPACE;
+                Color_space_info COLORSPACE = new Color_space_info();
 
                 COLORSPACE.Rx = EDID_e1.Red_x();
                 COLORSPACE.Ry = EDID_e1.Red_y();
@@ -580,14 +579,14 @@ namespace DalreNo
                 COLORSPACE.Wy = EDID_e1.White_y();
                 COLORSPACE.gamma = EDID_e1.Display_Gamma();
 
-                xy_XYZ WXY;
+                xy_XYZ WXY = new xy_XYZ();
                 // Fixed D65 white point, normalised to Y = 1.
                 WXY.x = 0.313f;
                 WXY.y = 0.329f;
                 WXY.Y = 1;
 
                 //  Convert into XYZtoRGB matrix 
-                XYZ_RGB XYZ2RGB;
+                XYZ_RGB XYZ2RGB = new XYZ_RGB();
 
                 XYZ2RGB.XR11 = COLORSPACE.XR11();
                 XYZ2RGB.XR12 = COLORSPACE.XR12();
@@ -604,7 +603,7 @@ namespace DalreNo
                 XYZ2RGB.Z = WXY.Z();
 
                 // Gain
-                MHC2GAINSDR Mhc2GainSDR;
+                MHC2GAINSDR Mhc2GainSDR = new MHC2GAINSDR();
                 Mhc2GainSDR.CR = XYZ2RGB.CR();
                 Mhc2GainSDR.CG = XYZ2RGB.CG();
                 Mhc2GainSDR.CB = XYZ2RGB.CB();

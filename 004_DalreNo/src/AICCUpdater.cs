@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.ServiceProcess;
 using System.Threading;
 using System.Threading.Tasks;
-using Windows.Storage.Streams;
 
 namespace DalreNo
 {
@@ -219,21 +218,17 @@ namespace DalreNo
             return bStatus;
         }
         /// <summary>
-        /// A panel ID change is reported when the device node exists but is not present; a null
-        /// node or any error counts as no change.
+        /// A panel ID change is reported when the device node is not present; any error counts as
+        /// no change.
         /// </summary>
         public async Task<bool> IsPanelIDChanged()
         {
             bool bStatus = false;
             try
             {
-                CDeviceNode usrAccessNode = await CDeviceNode.CreateAsync(Constants.ACPI_PNPID_AICCP);
-                if (usrAccessNode != null)
-                {
-                    //while downgrade panel ID change detected case, after a reboot we ned to enbale the this usrAccess node.
-                    //So that we can handle panel ID change.
-                    bStatus = !(usrAccessNode.IsPresent);
-                }
+                //while downgrade panel ID change detected case, after a reboot we ned to enbale the this usrAccess node.
+                //So that we can handle panel ID change.
+                bStatus = !CDeviceNode.IsPresent(Constants.ACPI_PNPID_AICCP);
             }
             catch (Exception)
             {

@@ -414,6 +414,43 @@ namespace DalreNo
         }
 
         /// <summary>
+        /// Makes the adaptive profile the default where it is not.
+        /// </summary>
+        /// <returns>ICCProfileUpdateStatus</returns>
+        public async Task<ICCProfileUpdateStatus> VerifyDefaultProfileAndSetDefault()
+        {
+            ICCProfileUpdateStatus ret = ICCProfileUpdateStatus.Success;
+            try
+            {
+                //load ICC file
+                ret = await Load();
+                if (ret != ICCProfileUpdateStatus.Success)
+                {
+                    return ICCProfileUpdateStatus.Fail;
+                }
+
+                if (!InitICCFileDetails())
+                {
+                    return ICCProfileUpdateStatus.Fail;
+                }
+
+                bool status = false;
+                AICCCoreComponent.AICCProfileManager profileMgrComponent = new AICCCoreComponent.AICCProfileManager();
+                if (profileMgrComponent != null)
+                {
+                    status = await profileMgrComponent.VerifyDefaultAndSetProfile(m_strAdaptiveICCFileName, m_strBaseICCProfileName, (int)m_ICCProfileType);
+                }
+                ret = status ? ICCProfileUpdateStatus.Success : ICCProfileUpdateStatus.Fail;
+            }
+            catch (Exception)
+            {
+                ret = ICCProfileUpdateStatus.Fail;
+            }
+
+            return ret;
+        }
+
+        /// <summary>
         /// Associates ICM display profile.
         /// </summary>
         /// <param name="profileType">user/system</param>

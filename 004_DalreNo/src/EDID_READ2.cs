@@ -3,8 +3,6 @@ using Microsoft.Win32;
 using System;
 using System.Threading;
 using System.Threading.Tasks;
-using Windows.Devices.Display;
-using Windows.Devices.Display.Core;
 
 namespace DalreNo
 {

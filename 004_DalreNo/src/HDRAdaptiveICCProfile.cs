@@ -23,7 +23,7 @@ namespace DalreNo
         public void InitializeHDRVersion()
                {
             string strHDRVersion = string.Empty;
-            if (CGenericUtility.GetCurrentVersion("HDRVersion", out strHDRVersion) && !string.IsNullOrEmpty(strHDRVersion))
+            if (Common.CGenericUtility.GetCurrentVersion("HDRVersion", out strHDRVersion) && !string.IsNullOrEmpty(strHDRVersion))
             {
                 m_CurrentAICCVersion = strHDRVersion; 
             }

@@ -69,5 +69,61 @@ namespace DalreNo
 
             return Offset;
         }
+        public String[] TagSignature()
+        {
+            String[] Signature = null;
+            try
+            {
+                UInt32 tagcount = TagCount();
+                if ((tagcount != 0) && (bs != null))
+                {
+                    Signature = new String[tagcount];
+                    // Each 12-byte tag entry begins at 132 with its 4-character signature.
+                    int tagbegin = 132;
+                    for (int i = 0; i < tagcount; i++)
+                    {
+                        Signature[i] = String.Concat((char)bs[tagbegin + (i * 12)], (char)bs[tagbegin + (i * 12) + 1], (char)bs[tagbegin + (i * 12) + 2], (char)bs[tagbegin + (i * 12) + 3]);
+                    }
+                }
+            }
+            catch (Exception)
+            {
+
+            }
+
+            return Signature;
+        }
+
+        /// <summary>
+        /// XYZ rows of the red, green and blue colorants, the white point and the black point, read
+        /// as signed 15.16 numbers 8 bytes into each tag. Rows whose tag is absent stay 0.
+        /// </summary>
+        public float[,] nCIEXYZ_XYZ()
+        {
+            float[,] XYZ = new float[5, 3];
+            try
+            {
+                String[] Signature = TagSignature();
+                UInt32[] Offset = TagOffset();
+                if ((Signature != null) && (Offset != null))
+                {
+                    for (int i = 0; i < Signature.Length; i++)
+                    {
+                        int row = Array.IndexOf(new String[] { "rXYZ", "gXYZ", "bXYZ", "wtpt", "bkpt" }, Signature[i]);
+                        for (int j = 0; (row >= 0) && (j < 3); j++)
+                        {
+                            hex2float32 value = new hex2float32() { bs = bs, num1 = (UInt32)(Offset[i] + 8 + (j * 4)) };
+                            XYZ[row, j] = value.output();
+                        }
+                    }
+                }
+            }
+            catch (Exception)
+            {
+
+            }
+
+            return XYZ;
+        }
     }
 }

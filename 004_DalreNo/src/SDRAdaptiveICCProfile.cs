@@ -18,7 +18,7 @@ namespace DalreNo
         public void InitializeSDRVersion()
         {
             string Version = string.Empty;
-            if (CGenericUtility.GetCurrentVersion("SDRVersion", out Version) && !string.IsNullOrEmpty(Version))
+            if (Common.CGenericUtility.GetCurrentVersion("SDRVersion", out Version) && !string.IsNullOrEmpty(Version))
             {
                 m_CurrentAICCVersion = Version;
             }

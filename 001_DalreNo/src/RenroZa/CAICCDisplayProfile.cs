@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using RenroZa.Interface;
-using RenroZa.Common;
+using DalreNo.Common;
 using DalreNo;
 using Microsoft.Win32;
 using AICCCoreComponent;

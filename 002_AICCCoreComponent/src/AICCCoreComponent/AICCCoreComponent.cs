@@ -24,6 +24,12 @@ namespace AICCCoreComponent
             global::WinRT.ComWrappersSupport.RegisterObjectForInterface(this, this.ThisPtr);
             global::WinRT.ComWrappersHelper.Init(_inner, false);
         }
+        private AICCCore(global::WinRT.IObjectReference objRef)
+        {
+            _inner = objRef;
+            _defaultLazy = new global::System.Lazy<IAICCCore>(CreateDefault);
+            _lazyInterfaces = new global::System.Collections.Generic.Dictionary<global::System.Type, object>();
+        }
         public static global::AICCCoreComponent.AICCCore FromAbi(nint thisPtr)
         {
             // A zero pointer gives null instead of a wrapper around nothing.
@@ -59,6 +65,7 @@ namespace AICCCoreComponent
         public global::Windows.Foundation.IAsyncOperation<bool> CreateReApplyAgentTask(string szAppPath, string szCMDLine) => _default.CreateReApplyAgentTask(szAppPath, szCMDLine);
         public global::Windows.Foundation.IAsyncOperation<bool> CreateUserAgentTask(string szAppPath, string szCMDLine) => _default.CreateUserAgentTask(szAppPath, szCMDLine);
         public byte[] EDIDBaseBlock => _default.EDIDBaseBlock;
+        public global::Windows.Foundation.IAsyncOperation<bool> DeleteTask(string szTaskName) => _default.DeleteTask(szTaskName);
         private bool IsOverridableInterface(global::System.Guid iid) =>
             false;
         global::System.Runtime.InteropServices.CustomQueryInterfaceResult global::System.Runtime.InteropServices.ICustomQueryInterface.GetInterface(ref global::System.Guid iid, out nint ppv)

@@ -24,6 +24,7 @@ namespace AICCCoreComponent
         global::Windows.Foundation.IAsyncOperation<bool> CreateReApplyAgentTask(string szAppPath, string szCMDLine);
         global::Windows.Foundation.IAsyncOperation<bool> CreateUserAgentTask(string szAppPath, string szCMDLine);
         byte[] EDIDBaseBlock { get; }
+        global::Windows.Foundation.IAsyncOperation<bool> DeleteTask(string szTaskName);
     }
 
     [global::WinRT.WindowsRuntimeTypeAttribute("AICCCoreComponent")]
@@ -36,6 +37,18 @@ namespace AICCCoreComponent
         global::Windows.Foundation.IAsyncOperation<bool> SetAllProfilesAndDisAssocBase(string szProfileName, string szpBaseProfile, int iType);
         global::Windows.Foundation.IAsyncOperation<bool> VerifyDefaultAndSetProfile(string szProfileName, string szpBaseProfile, int iType);
         global::Windows.Foundation.IAsyncOperation<bool> UninstallAllProfiles();
+        global::Windows.Foundation.IAsyncOperation<bool> SetAllProfilesAndAssocBase(string szProfileName, string szpBaseProfile, int iType);
+        global::Windows.Foundation.IAsyncOperation<int> GetSystemProfileState(string szProfileName, string szpBaseProfile, int iType);
+        global::Windows.Foundation.IAsyncOperation<int> GetUserProfileState(string szProfileName, string szpBaseProfile, int iType);
+        global::Windows.Foundation.IAsyncOperation<bool> AssociateUserProfile(string szProfileName, int iType);
+        global::Windows.Foundation.IAsyncOperation<bool> AssociateSystemProfile(string szProfileName, int iType);
+    }
+
+    /// <summary>
+    /// Tags the interface an AsInternal overload returns.
+    /// </summary>
+    internal struct InterfaceTag<I>
+    {
     }
 }
 
@@ -56,6 +69,22 @@ namespace ABI.AICCCoreComponent
         /// Pointer-sized slot for the vtable address exposed to native callers.
         /// </summary>
         public static nint AbiToProjectionVftablePtr;
+
+        /// <summary>
+        /// The component object behind the reference that the cast object holds.
+        /// </summary>
+        private static global::AICCCoreComponent.IAICCProfileManager Target(object thisObj) => (global::AICCCoreComponent.IAICCProfileManager)GCHandle.FromIntPtr(((global::WinRT.IWinRTObject)thisObj).NativeObject.ThisPtr).Target;
+        global::Windows.Foundation.IAsyncOperation<bool> global::AICCCoreComponent.IAICCProfileManager.SetUserProfile(string szProfileName, int iType) => Target(this).SetUserProfile(szProfileName, iType);
+        global::Windows.Foundation.IAsyncOperation<bool> global::AICCCoreComponent.IAICCProfileManager.SetSystemProfile(string szProfileName, int iType) => Target(this).SetSystemProfile(szProfileName, iType);
+        global::Windows.Foundation.IAsyncOperation<bool> global::AICCCoreComponent.IAICCProfileManager.DisAssociateProfile(string szProfileName, int iType) => Target(this).DisAssociateProfile(szProfileName, iType);
+        global::Windows.Foundation.IAsyncOperation<bool> global::AICCCoreComponent.IAICCProfileManager.SetAllProfilesAndDisAssocBase(string szProfileName, string szpBaseProfile, int iType) => Target(this).SetAllProfilesAndDisAssocBase(szProfileName, szpBaseProfile, iType);
+        global::Windows.Foundation.IAsyncOperation<bool> global::AICCCoreComponent.IAICCProfileManager.VerifyDefaultAndSetProfile(string szProfileName, string szpBaseProfile, int iType) => Target(this).VerifyDefaultAndSetProfile(szProfileName, szpBaseProfile, iType);
+        global::Windows.Foundation.IAsyncOperation<bool> global::AICCCoreComponent.IAICCProfileManager.UninstallAllProfiles() => Target(this).UninstallAllProfiles();
+        global::Windows.Foundation.IAsyncOperation<bool> global::AICCCoreComponent.IAICCProfileManager.SetAllProfilesAndAssocBase(string szProfileName, string szpBaseProfile, int iType) => Target(this).SetAllProfilesAndAssocBase(szProfileName, szpBaseProfile, iType);
+        global::Windows.Foundation.IAsyncOperation<int> global::AICCCoreComponent.IAICCProfileManager.GetSystemProfileState(string szProfileName, string szpBaseProfile, int iType) => Target(this).GetSystemProfileState(szProfileName, szpBaseProfile, iType);
+        global::Windows.Foundation.IAsyncOperation<int> global::AICCCoreComponent.IAICCProfileManager.GetUserProfileState(string szProfileName, string szpBaseProfile, int iType) => Target(this).GetUserProfileState(szProfileName, szpBaseProfile, iType);
+        global::Windows.Foundation.IAsyncOperation<bool> global::AICCCoreComponent.IAICCProfileManager.AssociateUserProfile(string szProfileName, int iType) => Target(this).AssociateUserProfile(szProfileName, iType);
+        global::Windows.Foundation.IAsyncOperation<bool> global::AICCCoreComponent.IAICCProfileManager.AssociateSystemProfile(string szProfileName, int iType) => Target(this).AssociateSystemProfile(szProfileName, iType);
     }
 }
 #pragma warning restore 169

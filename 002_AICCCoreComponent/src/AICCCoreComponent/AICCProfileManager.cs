@@ -24,6 +24,12 @@ namespace AICCCoreComponent
             global::WinRT.ComWrappersSupport.RegisterObjectForInterface(this, this.ThisPtr);
             global::WinRT.ComWrappersHelper.Init(_inner, false);
         }
+        private AICCProfileManager(global::WinRT.IObjectReference objRef)
+        {
+            _inner = objRef;
+            _defaultLazy = new global::System.Lazy<IAICCProfileManager>(CreateDefault);
+            _lazyInterfaces = new global::System.Collections.Generic.Dictionary<global::System.Type, object>();
+        }
         public static global::AICCCoreComponent.AICCProfileManager FromAbi(nint thisPtr)
         {
             // A zero pointer maps to null.
@@ -58,6 +64,11 @@ namespace AICCCoreComponent
         public global::Windows.Foundation.IAsyncOperation<bool> SetAllProfilesAndDisAssocBase(string szProfileName, string szpBaseProfile, int iType) => _default.SetAllProfilesAndDisAssocBase(szProfileName, szpBaseProfile, iType);
         public global::Windows.Foundation.IAsyncOperation<bool> VerifyDefaultAndSetProfile(string szProfileName, string szpBaseProfile, int iType) => _default.VerifyDefaultAndSetProfile(szProfileName, szpBaseProfile, iType);
         public global::Windows.Foundation.IAsyncOperation<bool> UninstallAllProfiles() => _default.UninstallAllProfiles();
+        public global::Windows.Foundation.IAsyncOperation<bool> SetAllProfilesAndAssocBase(string szProfileName, string szpBaseProfile, int iType) => _default.SetAllProfilesAndAssocBase(szProfileName, szpBaseProfile, iType);
+        public global::Windows.Foundation.IAsyncOperation<int> GetSystemProfileState(string szProfileName, string szpBaseProfile, int iType) => _default.GetSystemProfileState(szProfileName, szpBaseProfile, iType);
+        public global::Windows.Foundation.IAsyncOperation<int> GetUserProfileState(string szProfileName, string szpBaseProfile, int iType) => _default.GetUserProfileState(szProfileName, szpBaseProfile, iType);
+        public global::Windows.Foundation.IAsyncOperation<bool> AssociateUserProfile(string szProfileName, int iType) => _default.AssociateUserProfile(szProfileName, iType);
+        public global::Windows.Foundation.IAsyncOperation<bool> AssociateSystemProfile(string szProfileName, int iType) => _default.AssociateSystemProfile(szProfileName, iType);
         private bool IsOverridableInterface(global::System.Guid iid) =>
             false;
         global::System.Runtime.InteropServices.CustomQueryInterfaceResult global::System.Runtime.InteropServices.ICustomQueryInterface.GetInterface(ref global::System.Guid iid, out nint ppv)

@@ -14,20 +14,14 @@ namespace DalreNo.AICC_Updater
     internal class PanelIDChangeHandler
     {
         /// <summary>
-        /// Returns true only when the device node was created and reports it is absent; a null node
-        /// or any exception counts as unchanged.
+        /// Returns true only when the device node is absent; any exception counts as unchanged.
         /// </summary>
         public static async Task<bool> IsPanelIDChanged()
         {
             bool bStatus = false;
             try
             {
-                CDeviceNode device = await CDeviceNode.CreateAsync(Constants.ACPI_PNPID_AICCP);
-
-                if (device != null)
-                {
-                    bStatus = !device.IsPresent;
-                }
+                bStatus = !CDeviceNode.IsPresent(Constants.ACPI_PNPID_AICCP);
             }
             catch (Exception)
             {

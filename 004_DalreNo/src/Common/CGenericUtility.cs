@@ -2,7 +2,6 @@ using Microsoft.Win32;
 using System;
 using System.IO;
 using System.Reflection;
-using Windows.ApplicationModel.Background;
 
 namespace DalreNo.Common
 {

@@ -287,6 +287,26 @@ namespace DalreNo.Common
         public static readonly string RegKeyBlueXY = "B_XY";
 
         /// <summary>
+        /// Registry values of the single colour coordinates
+        /// </summary>
+        public static readonly string RegKeyRedX = "R_X";
+        public static readonly string RegKeyRedY = "R_Y";
+        public static readonly string RegKeyGreenX = "G_X";
+        public static readonly string RegKeyGreenY = "G_Y";
+        public static readonly string RegKeyBlueX = "B_X";
+        public static readonly string RegKeyBlueY = "B_Y";
+
+        /// <summary>
+        /// Registry value counting how often the profile device node was found absent
+        /// </summary>
+        public static readonly string RegKeyDevNodeStateCount = "DevNodeStateCount";
+
+        /// <summary>
+        /// Number of absences after which the loader service is told of a panel ID change
+        /// </summary>
+        public static readonly int MaxCountDevNodeNotAvailable = 3;
+
+        /// <summary>
         /// Specifies the maximum ICC profile name length
         /// </summary>
         public static readonly int MaxProfileNameLength = 264; 

@@ -30,8 +30,13 @@ namespace DalreNo.Common
         /// <summary>
         /// Profile has been reset i.e. disassociated
         /// </summary>
-        ProfileDisassociated
+        ProfileDisassociated,
 
+
+        /// <summary>
+        /// No valid state was read
+        /// </summary>
+        InvalidRegStateValue
 
     };
 

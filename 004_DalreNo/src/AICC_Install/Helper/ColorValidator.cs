@@ -1,5 +1,4 @@
 using AICCCoreComponent;
-using AICCUtil;
 using DalreNo.AICC_Install.Helper;
 using System;
 using System.Collections.Generic;
