@@ -209,7 +209,7 @@ namespace DalreNo.Common
         /// <summary>
         /// Directory path suffix for color directory
         /// </summary>
-        public static readonly string WinColorDirectoryPathSuffix = @"\spool\drivers\color\";
+        public static readonly string WinColorDirectoryPathSuffix = @"\spool\drivers\color\".Replace('\\', System.IO.Path.DirectorySeparatorChar);
 
         /// <summary>
         /// Extension for backup ICC file
@@ -219,7 +219,7 @@ namespace DalreNo.Common
         /// <summary>
         /// File path for color directory
         /// </summary>
-        public static readonly string WinColorDirPath = @"\spool\drivers\color\";
+        public static readonly string WinColorDirPath = @"\spool\drivers\color\".Replace('\\', System.IO.Path.DirectorySeparatorChar);
 
         /// <summary>
         /// Registry path keys
