@@ -16,7 +16,7 @@ namespace DalreNo.Tests
     {
         private const string SdrBase = "TPLCD_9B0A_SDR.icm";
         private const string HdrBase = "TPLCD_9B0A_HDR.icm";
-        private const string PanelKey = @"SYSTEM\CurrentControlSet\Enum\DISPLAY\ABC9B0A\4&2a3b4c5d&0&UID8388688\Device Parameters";
+        private const string PanelKey = Panel.DeviceParametersKey;
 
         [Fact]
         public void EDIDBaseBlockIsThePanelsFirst128Bytes()

@@ -260,10 +260,9 @@ namespace DalreNo
             bool bStatus = true;
             try
             {
-                // StartNew with an async lambda returns Task<Task>; awaiting it only waits until
-                // the first await inside, so the registry writes may still be running when this
-                // method returns true, and their exceptions are not caught here.
-                await Task.Factory.StartNew(async () => {
+                // StartNew with an async lambda returns Task<Task>; the inner task is awaited too,
+                // so the registry writes are done, and their exceptions caught, before this returns.
+                await await Task.Factory.StartNew(async () => {
                     UTF8Encoding objUtf8 = new UTF8Encoding();
                     //Delete existing EDID key
                     if (await IsColorRegKeyExist(Common.Constants.RegAICCEDID))

@@ -16,7 +16,7 @@ namespace DalreNo.Tests
     {
         public static readonly string RepositoryRoot = FindRoot(AppContext.BaseDirectory);
         public static readonly string ColorDirectory = "/spool/drivers/color/";
-        private static readonly string Configuration = Path.GetFileName(Path.GetDirectoryName(AppContext.BaseDirectory.TrimEnd('/')));
+        public static readonly string Configuration = Path.GetFileName(Path.GetDirectoryName(AppContext.BaseDirectory.TrimEnd('/')));
 
         public string Home { get; } = Path.Combine(Path.GetTempPath(), "winhost-" + Guid.NewGuid());
 

@@ -45,7 +45,7 @@ namespace DalreNo.AICC_Install.Helper
         /// Keys here are the single-bound names such as RxMin. They are filled from the registry
         /// pairs such as RxMinMax.
         /// </summary>
-        private Dictionary<String, float> _colorValues = new Dictionary<string, float>();
+        private Dictionary<String, double> _colorValues = new Dictionary<string, double>();
 
         // locking object
         private static readonly Object _lock = new Object();
@@ -163,8 +163,8 @@ namespace DalreNo.AICC_Install.Helper
         private async Task<bool> InitPresetColorValues()
         {
             bool bStatus = true;
-            float minVal = 0.0f;
-            float maxVal = 0.0f;
+            double minVal = 0.0;
+            double maxVal = 0.0;
             String strMinMaxValue = String.Empty;
             String strMinValue = String.Empty;
             String strMaxValue = String.Empty;
@@ -207,13 +207,13 @@ namespace DalreNo.AICC_Install.Helper
                                     // Invariant culture makes "0.630" parse the same under any
                                     // system locale. A value that fails to parse leaves that bound
                                     // unset.
-                                    if (float.TryParse(strMinValue, NumberStyles.Float,
+                                    if (double.TryParse(strMinValue, NumberStyles.Float,
                                         CultureInfo.InvariantCulture, out minVal))
                                     {
                                         _colorValues[strValue.Value.Item1] = minVal;
                                     }
 
-                                    if (float.TryParse(strMaxValue, NumberStyles.Float,
+                                    if (double.TryParse(strMaxValue, NumberStyles.Float,
                                         CultureInfo.InvariantCulture, out maxVal))
                                     {
                                         _colorValues[strValue.Value.Item2] = maxVal;

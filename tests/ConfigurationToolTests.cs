@@ -1,0 +1,200 @@
+extern alias component;
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Threading.Tasks;
+using component::AICCCoreComponent;
+using DalreNo.AICC_Install.Helper;
+using DalreNo.Common;
+using Microsoft.Win32;
+using Xunit;
+
+namespace DalreNo.Tests
+{
+    /// <summary>
+    /// The configuration tool run as a program on a fresh stand-in machine, one job a test.
+    /// </summary>
+    public class ConfigurationToolTests
+    {
+        private const string SdrBase = "TPLCD_9B0A_SDR.icm";
+        private const string SdrAdaptive = "AICCP_V1_TPLCD_9B0A_SDR.icm";
+        private const string HdrBase = "TPLCD_9B0A_HDR.icm";
+        private const string HdrAdaptive = "AICCP_V1_TPLCD_9B0A_HDR.icm";
+        private const string LoaderServiceKey = @"SYSTEM\CurrentControlSet\Services\EvritraAICCLoader";
+
+        [Fact]
+        public async Task InstallBuildsSetsAndRecordsTheAdaptiveProfiles()
+        {
+            using (Machine machine = new Machine())
+            {
+                Assert.Equal(0, machine.Tool("/I"));
+
+                ICC_Binary2String sdr = new ICC_Binary2String(File.ReadAllBytes(Machine.ColorDirectory + SdrAdaptive));
+                Assert.Contains("MHC2", sdr.TagSignature());
+                float[,] xyz = sdr.nCIEXYZ_XYZ();
+                Assert.Equal(0.640, xyz[0, 0] / (xyz[0, 0] + xyz[0, 1] + xyz[0, 2]), 3);
+                Assert.Equal(0.600, xyz[1, 1] / (xyz[1, 0] + xyz[1, 1] + xyz[1, 2]), 3);
+                Assert.StartsWith("AICCP ", new ICCDataToString { bs = sdr.bs }.dmdd());
+                Assert.True(File.Exists(Machine.ColorDirectory + HdrAdaptive));
+
+                AICCProfileManager manager = new AICCProfileManager();
+                foreach ((string adaptive, string baseProfile, int type) in new[] { (SdrAdaptive, SdrBase, 1), (HdrAdaptive, HdrBase, 2) })
+                {
+                    Assert.Equal((int)ProfileStatus.ProfileSet, await manager.GetUserProfileState(adaptive, baseProfile, type));
+                    Assert.Equal((int)ProfileStatus.ProfileSet, await manager.GetSystemProfileState(adaptive, baseProfile, type));
+                    Assert.Equal((int)ProfileStatus.ProfileReset, await manager.GetSystemProfileState(baseProfile, adaptive, type));
+                }
+
+                RegistryKey record = Registry.LocalMachine.OpenSubKey(Constants.RegAICCSystemProfiles + @"\AICCP_V1_TPLCD_9B0A_SDR");
+                Assert.Equal(1, record.GetValue(Constants.RegKeyProfileType));
+                byte[] hash = System.Security.Cryptography.SHA256.HashData(File.ReadAllBytes(Machine.ColorDirectory + SdrBase));
+                Assert.Equal(hash, record.GetValue("TPLCD_9B0A_SDR"));
+
+                RegistryKey colours = Registry.LocalMachine.OpenSubKey(Constants.RegAICCEDID);
+                Assert.Equal("0.64:0.33", Encoding.UTF8.GetString((byte[])colours.GetValue(Constants.RegKeyRedXY)));
+                Assert.Equal("0.15:0.06", Encoding.UTF8.GetString((byte[])colours.GetValue(Constants.RegKeyBlueXY)));
+
+                foreach (string task in new[] { Constants.AICCUsrAgentTaskName, Constants.AICCReApplyHandlerTaskName, Constants.AICCUninstallTaskName })
+                {
+                    Assert.True(File.Exists(machine.TaskFile(task)), task);
+                }
+            }
+        }
+
+        [Fact]
+        public void InstallRefusesAPanelOutsideTheValidationRanges()
+        {
+            using (Machine machine = new Machine())
+            {
+                Registry.LocalMachine.OpenSubKey(Constants.RegColorValidation, true).SetValue("RxMinMax", Encoding.UTF8.GetBytes("0.650:0.700"), RegistryValueKind.Binary);
+
+                Assert.Equal((int)ICCProfileUpdateStatus.IncorrectColorValues, machine.Tool("/I"));
+                Assert.False(File.Exists(Machine.ColorDirectory + SdrAdaptive));
+                Assert.Null(Registry.LocalMachine.OpenSubKey(Constants.RegAICCSystemProfiles));
+            }
+        }
+
+        [Fact]
+        public async Task SetSwitchesMakeTheAdaptiveProfileTheDefaultOfTheirScope()
+        {
+            using (Machine machine = new Machine())
+            {
+                Assert.Equal(0, machine.Tool("/I"));
+                AICCProfileManager manager = new AICCProfileManager();
+                Assert.True(await manager.SetUserProfile(SdrBase, 1));
+                Assert.True(await manager.SetSystemProfile(SdrBase, 1));
+
+                Assert.Equal(0, machine.Tool("/SU"));
+                Assert.Equal((int)ProfileStatus.ProfileSet, await manager.GetUserProfileState(SdrAdaptive, SdrBase, 1));
+                Assert.Equal((int)ProfileStatus.ProfileReset, await manager.GetSystemProfileState(SdrAdaptive, SdrBase, 1));
+
+                Assert.Equal(0, machine.Tool("/SS"));
+                Assert.Equal((int)ProfileStatus.ProfileSet, await manager.GetSystemProfileState(SdrAdaptive, SdrBase, 1));
+            }
+        }
+
+        [Fact]
+        public async Task ResetAndSetOrAssociateTheSystemProfile()
+        {
+            using (Machine machine = new Machine())
+            {
+                Assert.Equal(0, machine.Tool("/I"));
+                AICCProfileManager manager = new AICCProfileManager();
+
+                Assert.Equal(0, machine.Tool("/RS"));
+                Assert.Equal((int)ProfileStatus.ProfileReset, await manager.GetSystemProfileState(HdrAdaptive, HdrBase, 2));
+                Assert.Equal((int)ProfileStatus.ProfileSet, await manager.GetUserProfileState(HdrAdaptive, HdrBase, 2));
+
+                Assert.Equal(0, machine.Tool("/SA"));
+                Assert.Equal((int)ProfileStatus.ProfileSet, await manager.GetSystemProfileState(HdrAdaptive, HdrBase, 2));
+
+                Assert.Equal(0, machine.Tool("/DP"));
+                Assert.Equal((int)ProfileStatus.ProfileDisassociated, await manager.GetSystemProfileState(SdrAdaptive, SdrBase, 1));
+                Assert.Equal((int)ProfileStatus.ProfileDisassociated, await manager.GetUserProfileState(SdrAdaptive, SdrBase, 1));
+
+                Assert.Equal(0, machine.Tool("/SA"));
+                Assert.Equal((int)ProfileStatus.ProfileReset, await manager.GetSystemProfileState(SdrAdaptive, SdrBase, 1));
+                Assert.Equal((int)ProfileStatus.ProfileDisassociated, await manager.GetUserProfileState(SdrAdaptive, SdrBase, 1));
+            }
+        }
+
+        [Fact]
+        public void RemoveProfileDeletesTheAdaptiveFiles()
+        {
+            using (Machine machine = new Machine())
+            {
+                Assert.Equal(0, machine.Tool("/I"));
+                Assert.Equal(0, machine.Tool("/RP"));
+                Assert.False(File.Exists(Machine.ColorDirectory + SdrAdaptive));
+                Assert.False(File.Exists(Machine.ColorDirectory + HdrAdaptive));
+                Assert.True(File.Exists(Machine.ColorDirectory + SdrBase));
+            }
+        }
+
+        [Fact]
+        public void ReApplyAsksTheLoaderAfterAPanelChangeAndDropsItsTaskWithoutTheDevice()
+        {
+            using (Machine machine = new Machine())
+            {
+                Assert.Equal(0, machine.Tool("/I"));
+                Assert.Equal(0, machine.Tool("/R"));
+                Assert.Null(Registry.LocalMachine.OpenSubKey(LoaderServiceKey).GetValue("Commands"));
+
+                Panel.SetRedX(0xA5);
+                Assert.Equal(0, machine.Tool("/R"));
+                Assert.Equal(new[] { Constants.ReApplyServiceCMD.ToString() }, Registry.LocalMachine.OpenSubKey(LoaderServiceKey).GetValue("Commands"));
+
+                machine.Devices = "";
+                Assert.Equal(0, machine.Tool("/R"));
+                Assert.False(File.Exists(machine.TaskFile(Constants.AICCReApplyHandlerTaskName)));
+            }
+        }
+
+        [Fact]
+        public async Task UserAgentFollowsTheUsersStateUntilItsKeyIsRemoved()
+        {
+            using (Machine machine = new Machine())
+            {
+                Assert.Equal(0, machine.Tool("/I"));
+                AICCProfileManager manager = new AICCProfileManager();
+                RegistryKey state = Registry.CurrentUser.OpenSubKey(Constants.AICCUserStateRegistryNode, true);
+                using (Process agent = machine.Start("dotnet", Path.Combine(Machine.RepositoryRoot, "004_DalreNo", "bin", Machine.Configuration, "net10.0", "DalreNo.dll"), "/usragent"))
+                {
+                    await Task.Delay(3000);
+                    state.SetValue(Constants.State, 0, RegistryValueKind.DWord);
+                    await Until(async () => await manager.GetUserProfileState(SdrAdaptive, SdrBase, 1) == (int)ProfileStatus.ProfileReset);
+
+                    state.SetValue(Constants.State, 1, RegistryValueKind.DWord);
+                    await Until(async () => await manager.GetUserProfileState(HdrAdaptive, HdrBase, 2) == (int)ProfileStatus.ProfileSet);
+
+                    Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Evritra\AICC", true).DeleteSubKey("State");
+                    Assert.True(agent.WaitForExit(20000));
+                    Assert.Equal(0, agent.ExitCode);
+                }
+            }
+        }
+
+        [Theory]
+        [InlineData("/X")]
+        [InlineData("/verifyprofile")]
+        public void AnUnknownSwitchIsAnInvalidCommandLine(string argument)
+        {
+            using (Machine machine = new Machine())
+            {
+                Assert.Equal((int)ICCProfileUpdateStatus.InvalidCommandLine, machine.Tool(argument));
+                Assert.Equal((int)ICCProfileUpdateStatus.InvalidCommandLine, machine.Tool());
+            }
+        }
+
+        private static async Task Until(Func<Task<bool>> condition)
+        {
+            for (int attempt = 0; attempt < 100 && !await condition(); attempt++)
+            {
+                await Task.Delay(200);
+            }
+            Assert.True(await condition());
+        }
+    }
+}
