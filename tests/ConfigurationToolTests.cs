@@ -158,11 +158,13 @@ namespace DalreNo.Tests
             using (Machine machine = new Machine())
             {
                 Assert.Equal(0, machine.Tool("/I"));
+                Assert.Equal(0, machine.Tool("/RS"));
                 AICCProfileManager manager = new AICCProfileManager();
                 RegistryKey state = Registry.CurrentUser.OpenSubKey(Constants.AICCUserStateRegistryNode, true);
                 using (Process agent = machine.Start("dotnet", Path.Combine(Machine.RepositoryRoot, "004_DalreNo", "bin", Machine.Configuration, "net10.0", "DalreNo.dll"), "/usragent"))
                 {
-                    await Task.Delay(3000);
+                    await Until(async () => Registry.LocalMachine.OpenSubKey(LoaderServiceKey).GetValue("Commands") is string[] commands && commands.Contains(Constants.SysProfileResetOrDisassocCMD.ToString()));
+                    await Task.Delay(1000);
                     state.SetValue(Constants.State, 0, RegistryValueKind.DWord);
                     await Until(async () => await manager.GetUserProfileState(SdrAdaptive, SdrBase, 1) == (int)ProfileStatus.ProfileReset);
 
@@ -173,6 +175,31 @@ namespace DalreNo.Tests
                     Assert.True(agent.WaitForExit(20000));
                     Assert.Equal(0, agent.ExitCode);
                 }
+            }
+        }
+
+        [Fact]
+        public void UserAgentTellsTheLoaderOfAPanelIDChangeOnlyAfterThreeAbsences()
+        {
+            using (Machine machine = new Machine())
+            {
+                Assert.Equal(0, machine.Tool("/I"));
+                RegistryKey userAgent = Registry.LocalMachine.OpenSubKey(Constants.RegUserAgent);
+                machine.Devices = "";
+                for (int absence = 1; absence <= Constants.MaxCountDevNodeNotAvailable; absence++)
+                {
+                    Assert.Equal((int)ICCProfileUpdateStatus.PanelIDChanged, machine.Tool("/usragent"));
+                    Assert.Equal(absence, userAgent.GetValue(Constants.RegKeyDevNodeStateCount));
+                }
+                Assert.Null(Registry.LocalMachine.OpenSubKey(LoaderServiceKey).GetValue("Commands"));
+
+                Assert.Equal((int)ICCProfileUpdateStatus.PanelIDChanged, machine.Tool("/usragent"));
+                Assert.Equal(new[] { Constants.PanelIDChangeServiceCMD.ToString() }, Registry.LocalMachine.OpenSubKey(LoaderServiceKey).GetValue("Commands"));
+
+                machine.Devices = null;
+                Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Evritra\AICC", true).DeleteSubKey("State");
+                Assert.Equal(0, machine.Tool("/usragent"));
+                Assert.Equal(0, userAgent.GetValue(Constants.RegKeyDevNodeStateCount));
             }
         }
 

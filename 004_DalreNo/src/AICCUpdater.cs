@@ -1,4 +1,5 @@
 using DalreNo.AICCPCommon;
+using DalreNo.AICC_Updater;
 using DalreNo.Common;
 using Microsoft.Win32;
 using System;
@@ -371,16 +372,19 @@ namespace DalreNo
                 //This is new added api for user agent
                 await VerifyProfileAndSetDefault();
 
-                if (await IsPanelIDChanged())
+                if (await PanelIDChangeHandler.IsPanelIDChanged())
                 {
                     //Handle the scenario that ACPI Node is detected but the the old cached panel ID was different
                     //in this case check whether the reg entry is present, if yes dont call SetIccProfile() now
                     //final panel id will match the cached node id after the user accepts a AICCP_DROP_PacketId packet from the panel
                     //hence donot call SetIccProfile() now.
-                    await HandlePanelIdChange();
+                    await PanelIDChangeHandler.Handle();
                     return ICCProfileUpdateStatus.PanelIDChanged;
                 }
-                else if (await IsPanelReplaced())
+
+                // The device is present, so its absences are counted afresh.
+                await PanelIDChangeHandler.ResetDevNodeStateCount();
+                if (await IsPanelReplaced())
                 {
                     // Panel configuration has not changed but the HdmiImId set by the AICCP Display Minidriver has changed
                     // We dont write install registry state value during AICCPScheduler startup flow
