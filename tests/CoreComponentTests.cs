@@ -26,7 +26,7 @@ namespace DalreNo.Tests
                 byte[] edid = (byte[])Registry.LocalMachine.OpenSubKey(PanelKey).GetValue("EDID");
                 Assert.Equal(edid[..128], new AICCCore().EDIDBaseBlock);
 
-                Registry.LocalMachine.OpenSubKey(PanelKey, true).DeleteValue("EDID");
+                Registry.LocalMachine.OpenSubKey(PanelKey, true).SetValue("EDID", edid[..127]);
                 Assert.Null(new AICCCore().EDIDBaseBlock);
             }
         }

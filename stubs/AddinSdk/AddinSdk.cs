@@ -41,12 +41,6 @@ namespace Lenovo.VantageService.Utilities.Contract
 
     public sealed class Response : Serialization<Response>
     {
-        [JsonProperty("contract")]
-        public string Contract { get; set; }
-
-        [JsonProperty("command")]
-        public string Command { get; set; }
-
         [JsonProperty("payload")]
         public string Payload { get; set; }
     }

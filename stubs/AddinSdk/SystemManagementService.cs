@@ -49,7 +49,7 @@ namespace Lenovo.VantageService.Utilities
                 File.WriteAllText(file, settings.ToString());
             }
             JObject payload = new JObject { ["ctempSettings"] = new JObject { ["settings"] = settings } };
-            return new Response { Contract = request.Contract, Command = request.Command, Payload = payload.ToString() };
+            return new Response { Payload = payload.ToString() };
         }
 
         private static JObject Setting(string key, string value)

@@ -41,8 +41,6 @@ namespace Microsoft.Win32
             m_writable = writable;
         }
 
-        public string Name => m_relativePath.Replace('/', '\\');
-
         private string FolderPath => Path.Combine(Environment.GetEnvironmentVariable("WINHOST_REGISTRY") ?? "", m_relativePath);
 
         public RegistryKey OpenSubKey(string name) => OpenSubKey(name, false);
@@ -163,14 +161,6 @@ namespace Microsoft.Win32
             List<KeyValuePair<string, JsonNode>> values = ReadValues();
             values.RemoveAll(item => string.Equals(item.Key, name ?? "", StringComparison.OrdinalIgnoreCase));
             values.Add(new KeyValuePair<string, JsonNode>(name ?? "", new JsonObject { [kind.ToString()] = data }));
-            WriteValues(values);
-        }
-
-        public void DeleteValue(string name)
-        {
-            CheckWritable();
-            List<KeyValuePair<string, JsonNode>> values = ReadValues();
-            values.RemoveAll(item => string.Equals(item.Key, name, StringComparison.OrdinalIgnoreCase));
             WriteValues(values);
         }
 
