@@ -69,6 +69,7 @@ namespace DalreNo
 
             return Offset;
         }
+
         public String[] TagSignature()
         {
             String[] Signature = null;
