@@ -18,11 +18,6 @@ namespace DalreNo.Tests
     /// </summary>
     public class ConfigurationToolTests
     {
-        private const string SdrBase = "TPLCD_9B0A_SDR.icm";
-        private const string SdrAdaptive = "AICCP_V1_TPLCD_9B0A_SDR.icm";
-        private const string HdrBase = "TPLCD_9B0A_HDR.icm";
-        private const string HdrAdaptive = "AICCP_V1_TPLCD_9B0A_HDR.icm";
-        private const string LoaderServiceKey = @"SYSTEM\CurrentControlSet\Services\EvritraAICCLoader";
 
         [Fact]
         public async Task InstallBuildsSetsAndRecordsTheAdaptiveProfiles()
@@ -31,16 +26,16 @@ namespace DalreNo.Tests
             {
                 Assert.Equal(0, machine.Tool("/I"));
 
-                ICC_Binary2String sdr = new ICC_Binary2String(File.ReadAllBytes(Machine.ColorDirectory + SdrAdaptive));
+                ICC_Binary2String sdr = new ICC_Binary2String(File.ReadAllBytes(Machine.ColorDirectory + Panel.SdrAdaptive));
                 Assert.Contains("MHC2", sdr.TagSignature());
                 float[,] xyz = sdr.nCIEXYZ_XYZ();
                 Assert.Equal(0.640, xyz[0, 0] / (xyz[0, 0] + xyz[0, 1] + xyz[0, 2]), 3);
                 Assert.Equal(0.600, xyz[1, 1] / (xyz[1, 0] + xyz[1, 1] + xyz[1, 2]), 3);
                 Assert.StartsWith("AICCP ", new ICCDataToString { bs = sdr.bs }.dmdd());
-                Assert.True(File.Exists(Machine.ColorDirectory + HdrAdaptive));
+                Assert.True(File.Exists(Machine.ColorDirectory + Panel.HdrAdaptive));
 
                 AICCProfileManager manager = new AICCProfileManager();
-                foreach ((string adaptive, string baseProfile, int type) in new[] { (SdrAdaptive, SdrBase, 1), (HdrAdaptive, HdrBase, 2) })
+                foreach ((string adaptive, string baseProfile, int type) in new[] { (Panel.SdrAdaptive, Panel.SdrBase, 1), (Panel.HdrAdaptive, Panel.HdrBase, 2) })
                 {
                     Assert.Equal((int)ProfileStatus.ProfileSet, await manager.GetUserProfileState(adaptive, baseProfile, type));
                     Assert.Equal((int)ProfileStatus.ProfileSet, await manager.GetSystemProfileState(adaptive, baseProfile, type));
@@ -49,7 +44,7 @@ namespace DalreNo.Tests
 
                 RegistryKey record = Registry.LocalMachine.OpenSubKey(Constants.RegAICCSystemProfiles + @"\AICCP_V1_TPLCD_9B0A_SDR");
                 Assert.Equal(1, record.GetValue(Constants.RegKeyProfileType));
-                byte[] hash = System.Security.Cryptography.SHA256.HashData(File.ReadAllBytes(Machine.ColorDirectory + SdrBase));
+                byte[] hash = System.Security.Cryptography.SHA256.HashData(File.ReadAllBytes(Machine.ColorDirectory + Panel.SdrBase));
                 Assert.Equal(hash, record.GetValue("TPLCD_9B0A_SDR"));
 
                 RegistryKey colours = Registry.LocalMachine.OpenSubKey(Constants.RegAICCEDID);
@@ -71,7 +66,7 @@ namespace DalreNo.Tests
                 Registry.LocalMachine.OpenSubKey(Constants.RegColorValidation, true).SetValue("RxMinMax", Encoding.UTF8.GetBytes("0.650:0.700"), RegistryValueKind.Binary);
 
                 Assert.Equal((int)ICCProfileUpdateStatus.IncorrectColorValues, machine.Tool("/I"));
-                Assert.False(File.Exists(Machine.ColorDirectory + SdrAdaptive));
+                Assert.False(File.Exists(Machine.ColorDirectory + Panel.SdrAdaptive));
                 Assert.Null(Registry.LocalMachine.OpenSubKey(Constants.RegAICCSystemProfiles));
             }
         }
@@ -83,15 +78,15 @@ namespace DalreNo.Tests
             {
                 Assert.Equal(0, machine.Tool("/I"));
                 AICCProfileManager manager = new AICCProfileManager();
-                Assert.True(await manager.SetUserProfile(SdrBase, 1));
-                Assert.True(await manager.SetSystemProfile(SdrBase, 1));
+                Assert.True(await manager.SetUserProfile(Panel.SdrBase, 1));
+                Assert.True(await manager.SetSystemProfile(Panel.SdrBase, 1));
 
                 Assert.Equal(0, machine.Tool("/SU"));
-                Assert.Equal((int)ProfileStatus.ProfileSet, await manager.GetUserProfileState(SdrAdaptive, SdrBase, 1));
-                Assert.Equal((int)ProfileStatus.ProfileReset, await manager.GetSystemProfileState(SdrAdaptive, SdrBase, 1));
+                Assert.Equal((int)ProfileStatus.ProfileSet, await manager.GetUserProfileState(Panel.SdrAdaptive, Panel.SdrBase, 1));
+                Assert.Equal((int)ProfileStatus.ProfileReset, await manager.GetSystemProfileState(Panel.SdrAdaptive, Panel.SdrBase, 1));
 
                 Assert.Equal(0, machine.Tool("/SS"));
-                Assert.Equal((int)ProfileStatus.ProfileSet, await manager.GetSystemProfileState(SdrAdaptive, SdrBase, 1));
+                Assert.Equal((int)ProfileStatus.ProfileSet, await manager.GetSystemProfileState(Panel.SdrAdaptive, Panel.SdrBase, 1));
             }
         }
 
@@ -104,19 +99,19 @@ namespace DalreNo.Tests
                 AICCProfileManager manager = new AICCProfileManager();
 
                 Assert.Equal(0, machine.Tool("/RS"));
-                Assert.Equal((int)ProfileStatus.ProfileReset, await manager.GetSystemProfileState(HdrAdaptive, HdrBase, 2));
-                Assert.Equal((int)ProfileStatus.ProfileSet, await manager.GetUserProfileState(HdrAdaptive, HdrBase, 2));
+                Assert.Equal((int)ProfileStatus.ProfileReset, await manager.GetSystemProfileState(Panel.HdrAdaptive, Panel.HdrBase, 2));
+                Assert.Equal((int)ProfileStatus.ProfileSet, await manager.GetUserProfileState(Panel.HdrAdaptive, Panel.HdrBase, 2));
 
                 Assert.Equal(0, machine.Tool("/SA"));
-                Assert.Equal((int)ProfileStatus.ProfileSet, await manager.GetSystemProfileState(HdrAdaptive, HdrBase, 2));
+                Assert.Equal((int)ProfileStatus.ProfileSet, await manager.GetSystemProfileState(Panel.HdrAdaptive, Panel.HdrBase, 2));
 
                 Assert.Equal(0, machine.Tool("/DP"));
-                Assert.Equal((int)ProfileStatus.ProfileDisassociated, await manager.GetSystemProfileState(SdrAdaptive, SdrBase, 1));
-                Assert.Equal((int)ProfileStatus.ProfileDisassociated, await manager.GetUserProfileState(SdrAdaptive, SdrBase, 1));
+                Assert.Equal((int)ProfileStatus.ProfileDisassociated, await manager.GetSystemProfileState(Panel.SdrAdaptive, Panel.SdrBase, 1));
+                Assert.Equal((int)ProfileStatus.ProfileDisassociated, await manager.GetUserProfileState(Panel.SdrAdaptive, Panel.SdrBase, 1));
 
                 Assert.Equal(0, machine.Tool("/SA"));
-                Assert.Equal((int)ProfileStatus.ProfileReset, await manager.GetSystemProfileState(SdrAdaptive, SdrBase, 1));
-                Assert.Equal((int)ProfileStatus.ProfileDisassociated, await manager.GetUserProfileState(SdrAdaptive, SdrBase, 1));
+                Assert.Equal((int)ProfileStatus.ProfileReset, await manager.GetSystemProfileState(Panel.SdrAdaptive, Panel.SdrBase, 1));
+                Assert.Equal((int)ProfileStatus.ProfileDisassociated, await manager.GetUserProfileState(Panel.SdrAdaptive, Panel.SdrBase, 1));
             }
         }
 
@@ -127,9 +122,9 @@ namespace DalreNo.Tests
             {
                 Assert.Equal(0, machine.Tool("/I"));
                 Assert.Equal(0, machine.Tool("/RP"));
-                Assert.False(File.Exists(Machine.ColorDirectory + SdrAdaptive));
-                Assert.False(File.Exists(Machine.ColorDirectory + HdrAdaptive));
-                Assert.True(File.Exists(Machine.ColorDirectory + SdrBase));
+                Assert.False(File.Exists(Machine.ColorDirectory + Panel.SdrAdaptive));
+                Assert.False(File.Exists(Machine.ColorDirectory + Panel.HdrAdaptive));
+                Assert.True(File.Exists(Machine.ColorDirectory + Panel.SdrBase));
             }
         }
 
@@ -140,11 +135,11 @@ namespace DalreNo.Tests
             {
                 Assert.Equal(0, machine.Tool("/I"));
                 Assert.Equal(0, machine.Tool("/R"));
-                Assert.Null(Registry.LocalMachine.OpenSubKey(LoaderServiceKey).GetValue("Commands"));
+                Assert.Null(Panel.LoaderCommands);
 
                 Panel.SetRedX(0xA5);
                 Assert.Equal(0, machine.Tool("/R"));
-                Assert.Equal(new[] { Constants.ReApplyServiceCMD.ToString() }, Registry.LocalMachine.OpenSubKey(LoaderServiceKey).GetValue("Commands"));
+                Assert.Equal(new[] { Constants.ReApplyServiceCMD.ToString() }, Panel.LoaderCommands);
 
                 machine.Devices = "";
                 Assert.Equal(0, machine.Tool("/R"));
@@ -163,13 +158,13 @@ namespace DalreNo.Tests
                 RegistryKey state = Registry.CurrentUser.OpenSubKey(Constants.AICCUserStateRegistryNode, true);
                 using (Process agent = machine.Start("dotnet", Path.Combine(Machine.RepositoryRoot, "004_DalreNo", "bin", Machine.Configuration, "net10.0", "DalreNo.dll"), "/usragent"))
                 {
-                    await Until(async () => Registry.LocalMachine.OpenSubKey(LoaderServiceKey).GetValue("Commands") is string[] commands && commands.Contains(Constants.SysProfileResetOrDisassocCMD.ToString()));
+                    await Until(async () => Panel.LoaderCommands is string[] commands && commands.Contains(Constants.SysProfileResetOrDisassocCMD.ToString()));
                     await Task.Delay(1000);
                     state.SetValue(Constants.State, 0, RegistryValueKind.DWord);
-                    await Until(async () => await manager.GetUserProfileState(SdrAdaptive, SdrBase, 1) == (int)ProfileStatus.ProfileReset);
+                    await Until(async () => await manager.GetUserProfileState(Panel.SdrAdaptive, Panel.SdrBase, 1) == (int)ProfileStatus.ProfileReset);
 
                     state.SetValue(Constants.State, 1, RegistryValueKind.DWord);
-                    await Until(async () => await manager.GetUserProfileState(HdrAdaptive, HdrBase, 2) == (int)ProfileStatus.ProfileSet);
+                    await Until(async () => await manager.GetUserProfileState(Panel.HdrAdaptive, Panel.HdrBase, 2) == (int)ProfileStatus.ProfileSet);
 
                     Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Evritra\AICC", true).DeleteSubKey("State");
                     Assert.True(agent.WaitForExit(20000));
@@ -191,10 +186,10 @@ namespace DalreNo.Tests
                     Assert.Equal((int)ICCProfileUpdateStatus.PanelIDChanged, machine.Tool("/usragent"));
                     Assert.Equal(absence, userAgent.GetValue(Constants.RegKeyDevNodeStateCount));
                 }
-                Assert.Null(Registry.LocalMachine.OpenSubKey(LoaderServiceKey).GetValue("Commands"));
+                Assert.Null(Panel.LoaderCommands);
 
                 Assert.Equal((int)ICCProfileUpdateStatus.PanelIDChanged, machine.Tool("/usragent"));
-                Assert.Equal(new[] { Constants.PanelIDChangeServiceCMD.ToString() }, Registry.LocalMachine.OpenSubKey(LoaderServiceKey).GetValue("Commands"));
+                Assert.Equal(new[] { Constants.PanelIDChangeServiceCMD.ToString() }, Panel.LoaderCommands);
 
                 machine.Devices = null;
                 Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Evritra\AICC", true).DeleteSubKey("State");

@@ -14,19 +14,16 @@ namespace DalreNo.Tests
     /// </summary>
     public class CoreComponentTests
     {
-        private const string SdrBase = "TPLCD_9B0A_SDR.icm";
-        private const string HdrBase = "TPLCD_9B0A_HDR.icm";
-        private const string PanelKey = Panel.DeviceParametersKey;
 
         [Fact]
         public void EDIDBaseBlockIsThePanelsFirst128Bytes()
         {
             using (new Machine())
             {
-                byte[] edid = (byte[])Registry.LocalMachine.OpenSubKey(PanelKey).GetValue("EDID");
+                byte[] edid = (byte[])Registry.LocalMachine.OpenSubKey(Panel.DeviceParametersKey).GetValue("EDID");
                 Assert.Equal(edid[..128], new AICCCore().EDIDBaseBlock);
 
-                Registry.LocalMachine.OpenSubKey(PanelKey, true).SetValue("EDID", edid[..127]);
+                Registry.LocalMachine.OpenSubKey(Panel.DeviceParametersKey, true).SetValue("EDID", edid[..127]);
                 Assert.Null(new AICCCore().EDIDBaseBlock);
             }
         }
@@ -37,17 +34,17 @@ namespace DalreNo.Tests
             using (new Machine())
             {
                 AICCProfileManager manager = new AICCProfileManager();
-                Assert.True(await manager.SetSystemProfile(SdrBase, 1));
-                Assert.True(await new AICCCore().IsDefaultSysProfile(1, SdrBase));
-                Assert.Equal((int)ProfileStatus.ProfileSet, await manager.GetSystemProfileState(SdrBase, HdrBase, 1));
-                Assert.Equal((int)ProfileStatus.ProfileDisassociated, await manager.GetUserProfileState(SdrBase, HdrBase, 1));
+                Assert.True(await manager.SetSystemProfile(Panel.SdrBase, 1));
+                Assert.True(await new AICCCore().IsDefaultSysProfile(1, Panel.SdrBase));
+                Assert.Equal((int)ProfileStatus.ProfileSet, await manager.GetSystemProfileState(Panel.SdrBase, Panel.HdrBase, 1));
+                Assert.Equal((int)ProfileStatus.ProfileDisassociated, await manager.GetUserProfileState(Panel.SdrBase, Panel.HdrBase, 1));
 
-                Assert.True(await manager.SetSystemProfile(HdrBase, 1));
-                Assert.False(await new AICCCore().IsDefaultSysProfile(1, SdrBase));
-                Assert.Equal((int)ProfileStatus.ProfileReset, await manager.GetSystemProfileState(SdrBase, HdrBase, 1));
+                Assert.True(await manager.SetSystemProfile(Panel.HdrBase, 1));
+                Assert.False(await new AICCCore().IsDefaultSysProfile(1, Panel.SdrBase));
+                Assert.Equal((int)ProfileStatus.ProfileReset, await manager.GetSystemProfileState(Panel.SdrBase, Panel.HdrBase, 1));
 
-                Assert.True(await manager.DisAssociateProfile(SdrBase, 1));
-                Assert.Equal((int)ProfileStatus.ProfileDisassociated, await manager.GetSystemProfileState(SdrBase, HdrBase, 1));
+                Assert.True(await manager.DisAssociateProfile(Panel.SdrBase, 1));
+                Assert.Equal((int)ProfileStatus.ProfileDisassociated, await manager.GetSystemProfileState(Panel.SdrBase, Panel.HdrBase, 1));
             }
         }
 
@@ -58,11 +55,11 @@ namespace DalreNo.Tests
             {
                 AICCProfileManager manager = new AICCProfileManager();
                 Assert.False(await manager.SetUserProfile("AICCP_V1_missing.icm", 2));
-                Assert.True(await manager.SetUserProfile(HdrBase, 2));
-                Assert.True(await manager.AssociateUserProfile(SdrBase, 2));
-                Assert.Equal((int)ProfileStatus.ProfileSet, await manager.GetUserProfileState(HdrBase, SdrBase, 2));
-                Assert.Equal((int)ProfileStatus.ProfileReset, await manager.GetUserProfileState(SdrBase, HdrBase, 2));
-                Assert.Equal((int)ProfileStatus.ProfileDisassociated, await manager.GetUserProfileState(HdrBase, SdrBase, 1));
+                Assert.True(await manager.SetUserProfile(Panel.HdrBase, 2));
+                Assert.True(await manager.AssociateUserProfile(Panel.SdrBase, 2));
+                Assert.Equal((int)ProfileStatus.ProfileSet, await manager.GetUserProfileState(Panel.HdrBase, Panel.SdrBase, 2));
+                Assert.Equal((int)ProfileStatus.ProfileReset, await manager.GetUserProfileState(Panel.SdrBase, Panel.HdrBase, 2));
+                Assert.Equal((int)ProfileStatus.ProfileDisassociated, await manager.GetUserProfileState(Panel.HdrBase, Panel.SdrBase, 1));
             }
         }
 
@@ -71,23 +68,23 @@ namespace DalreNo.Tests
         {
             using (new Machine())
             {
-                File.Copy(Machine.ColorDirectory + SdrBase, Machine.ColorDirectory + "AICCP_V1_" + SdrBase);
-                string adaptive = "AICCP_V1_" + SdrBase;
+                File.Copy(Machine.ColorDirectory + Panel.SdrBase, Machine.ColorDirectory + Panel.SdrAdaptive);
+                string adaptive = Panel.SdrAdaptive;
                 AICCProfileManager manager = new AICCProfileManager();
 
-                Assert.True(await manager.SetAllProfilesAndAssocBase(adaptive, SdrBase, 1));
-                Assert.Equal((int)ProfileStatus.ProfileSet, await manager.GetUserProfileState(adaptive, SdrBase, 1));
-                Assert.Equal((int)ProfileStatus.ProfileReset, await manager.GetSystemProfileState(SdrBase, adaptive, 1));
+                Assert.True(await manager.SetAllProfilesAndAssocBase(adaptive, Panel.SdrBase, 1));
+                Assert.Equal((int)ProfileStatus.ProfileSet, await manager.GetUserProfileState(adaptive, Panel.SdrBase, 1));
+                Assert.Equal((int)ProfileStatus.ProfileReset, await manager.GetSystemProfileState(Panel.SdrBase, adaptive, 1));
 
-                Assert.True(await manager.SetSystemProfile(SdrBase, 1));
-                Assert.True(await manager.VerifyDefaultAndSetProfile(adaptive, SdrBase, 1));
-                Assert.Equal((int)ProfileStatus.ProfileSet, await manager.GetSystemProfileState(adaptive, SdrBase, 1));
+                Assert.True(await manager.SetSystemProfile(Panel.SdrBase, 1));
+                Assert.True(await manager.VerifyDefaultAndSetProfile(adaptive, Panel.SdrBase, 1));
+                Assert.Equal((int)ProfileStatus.ProfileSet, await manager.GetSystemProfileState(adaptive, Panel.SdrBase, 1));
 
-                Assert.True(await manager.SetAllProfilesAndDisAssocBase(adaptive, SdrBase, 1));
-                Assert.Equal((int)ProfileStatus.ProfileDisassociated, await manager.GetSystemProfileState(SdrBase, adaptive, 1));
+                Assert.True(await manager.SetAllProfilesAndDisAssocBase(adaptive, Panel.SdrBase, 1));
+                Assert.Equal((int)ProfileStatus.ProfileDisassociated, await manager.GetSystemProfileState(Panel.SdrBase, adaptive, 1));
 
                 Assert.True(await manager.UninstallAllProfiles());
-                Assert.Equal((int)ProfileStatus.ProfileDisassociated, await manager.GetUserProfileState(adaptive, SdrBase, 1));
+                Assert.Equal((int)ProfileStatus.ProfileDisassociated, await manager.GetUserProfileState(adaptive, Panel.SdrBase, 1));
             }
         }
 

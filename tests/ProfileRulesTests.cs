@@ -58,7 +58,7 @@ namespace DalreNo.Tests
         {
             using (new Machine())
             {
-                byte[] baseProfile = File.ReadAllBytes(Machine.ColorDirectory + "TPLCD_9B0A_SDR.icm");
+                byte[] baseProfile = File.ReadAllBytes(Machine.ColorDirectory + Panel.SdrBase);
                 ICC_Binary2String original = new ICC_Binary2String(baseProfile.ToArray());
                 double[,] xyz = { { 0.5, 0.25, 0.02 }, { 0.35, 0.7, 0.1 }, { 0.13, 0.05, 0.69 }, { 0.95, 1, 1.09 }, { 0, 0, 0 } };
                 EDID_TRAN edid = new EDID_TRAN { raw = Panel.EDID };

@@ -4,7 +4,6 @@ using System.IO;
 using System.Threading.Tasks;
 using component::AICCCoreComponent;
 using DalreNo.Common;
-using Microsoft.Win32;
 using Xunit;
 
 namespace DalreNo.Tests
@@ -14,7 +13,6 @@ namespace DalreNo.Tests
     /// </summary>
     public class ReApplyAgentTests
     {
-        private const string LoaderServiceKey = @"SYSTEM\CurrentControlSet\Services\EvritraAICCLoader";
 
         [Fact]
         public void TheSamePanelAndDefaultNeedNoReapply()
@@ -23,7 +21,7 @@ namespace DalreNo.Tests
             {
                 Assert.Equal(0, machine.Tool("/I"));
                 Assert.Equal((int)ReApplyStatus.DisplayNotReplaced, machine.Agent());
-                Assert.Null(Registry.LocalMachine.OpenSubKey(LoaderServiceKey).GetValue("Commands"));
+                Assert.Null(Panel.LoaderCommands);
             }
         }
 
@@ -35,7 +33,7 @@ namespace DalreNo.Tests
                 Assert.Equal(0, machine.Tool("/I"));
                 Panel.SetRedX(0xA5);
                 Assert.Equal((int)ReApplyStatus.None, machine.Agent());
-                Assert.Equal(new[] { Constants.ReApplyServiceCMD.ToString() }, Registry.LocalMachine.OpenSubKey(LoaderServiceKey).GetValue("Commands"));
+                Assert.Equal(new[] { Constants.ReApplyServiceCMD.ToString() }, Panel.LoaderCommands);
             }
         }
 
@@ -45,9 +43,9 @@ namespace DalreNo.Tests
             using (Machine machine = new Machine())
             {
                 Assert.Equal(0, machine.Tool("/I"));
-                Assert.True(await new AICCProfileManager().SetSystemProfile("TPLCD_9B0A_SDR.icm", 1));
+                Assert.True(await new AICCProfileManager().SetSystemProfile(Panel.SdrBase, 1));
                 Assert.Equal((int)ReApplyStatus.None, machine.Agent());
-                Assert.Equal(new[] { Constants.ReApplyServiceCMD.ToString() }, Registry.LocalMachine.OpenSubKey(LoaderServiceKey).GetValue("Commands"));
+                Assert.Equal(new[] { Constants.ReApplyServiceCMD.ToString() }, Panel.LoaderCommands);
             }
         }
 
@@ -57,7 +55,7 @@ namespace DalreNo.Tests
             using (Machine machine = new Machine())
             {
                 Assert.Equal(0, machine.Tool("/I"));
-                File.Delete(Machine.ColorDirectory + "AICCP_V1_TPLCD_9B0A_SDR.icm");
+                File.Delete(Machine.ColorDirectory + Panel.SdrAdaptive);
                 Assert.Equal((int)ReApplyStatus.NotFoundAICCProfile, machine.Agent());
             }
         }

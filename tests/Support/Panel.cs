@@ -9,6 +9,16 @@ namespace DalreNo.Tests
     {
         public const string DeviceParametersKey = @"SYSTEM\CurrentControlSet\Enum\DISPLAY\ABC9B0A\4&2a3b4c5d&0&UID8388688\Device Parameters";
 
+        public const string SdrBase = "TPLCD_9B0A_SDR.icm";
+        public const string SdrAdaptive = "AICCP_V1_TPLCD_9B0A_SDR.icm";
+        public const string HdrBase = "TPLCD_9B0A_HDR.icm";
+        public const string HdrAdaptive = "AICCP_V1_TPLCD_9B0A_HDR.icm";
+
+        /// <summary>
+        /// The custom commands the loader service has received, or null.
+        /// </summary>
+        public static string[] LoaderCommands => (string[])Registry.LocalMachine.OpenSubKey(@"SYSTEM\CurrentControlSet\Services\EvritraAICCLoader").GetValue("Commands");
+
         public static byte[] EDID => (byte[])Registry.LocalMachine.OpenSubKey(DeviceParametersKey).GetValue("EDID");
 
         /// <summary>
