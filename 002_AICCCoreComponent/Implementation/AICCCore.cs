@@ -93,11 +93,7 @@ namespace AICCCoreComponent.Implementation
                     {
                         await Task.Delay(PollMilliSeconds);
                         object state = ReadUserState(out bKeyExists);
-                        if (!bKeyExists)
-                        {
-                            returnValue = 1;
-                        }
-                        else if (!Equals(state, lastState))
+                        if (bKeyExists && !Equals(state, lastState))
                         {
                             returnValue = Equals(state, Constants.RegSetProfileState) ? 2 : Equals(state, Constants.RegReSetProfileState) ? 3 : 0;
                             lastState = state;
