@@ -65,7 +65,7 @@ namespace DalreNo
 
         /// <summary>
         /// Double-checked lock: the semaphore lets only one caller create and initialise the
-        /// instance, and later callers skip the wait.
+        /// instance, and later callers skip the wait. Returns null when the EDID could not be read.
         /// </summary>
         public static async Task<EDID_READ2> Instance()
         {
@@ -76,13 +76,14 @@ namespace DalreNo
                 {
                     if (instance == null)
                     {
-                        // The instance is published before Initialize finishes, so a caller
-                        // passing the outer check meanwhile can get it with m_EDIDBytes still
-                        // null.
-                        instance = new EDID_READ2();
-                        // The bool from Initialize is dropped, so a failed read still yields a
-                        // cached instance that is never rebuilt.
-                        await instance.Initialize();
+                        // The instance is published only once Initialize has filled it, so a
+                        // caller passing the outer check never gets it half-built. A failed read
+                        // is not cached: this call returns null and the next one reads again.
+                        EDID_READ2 edidRead = new EDID_READ2();
+                        if (await edidRead.Initialize())
+                        {
+                            instance = edidRead;
+                        }
                     }
                 }
                 finally

@@ -873,12 +873,11 @@ namespace DalreNo
                         int offset = 0;
                         int tag_size = (int)this.TagSize()[a];
                         // "64657363" is the hex of "desc". For that type the text starts at byte
-                        // 12, and only byte 11 of its length is used, so texts of 256 bytes or
-                        // more are cut short.
+                        // 12, after its 32-bit big-endian length in bytes 8 to 11.
                         if (tag_type == "64657363")
                         {
                             offset = 12;
-                            tag_size = bs[this.TagOffset()[a] + 11];
+                            tag_size = (bs[this.TagOffset()[a] + 8] << 24) + (bs[this.TagOffset()[a] + 9] << 16) + (bs[this.TagOffset()[a] + 10] << 8) + bs[this.TagOffset()[a] + 11];
                         }
                         for (int b = 0; b < tag_size; b++)
                         {

@@ -64,13 +64,14 @@ namespace DalreNo
                                         XYZ[num1, j] += 0x10000;
                                     }
                                     // The four bytes are the integer high byte, the integer low
-                                    // byte, then two fraction bytes. For example, 0.9642 gives 00
-                                    // 00 F6 D8, because 0.9642 × 256 ≈ 246.8 and the byte cast
-                                    // truncates the fractional part.
+                                    // byte, then two fraction bytes, each taken modulo 256 so the
+                                    // byte cast stays in range. For example, 0.9642 gives 00 00 F6
+                                    // D8, because 0.9642 × 256 ≈ 246.8 and the byte cast truncates
+                                    // the fractional part.
                                     s2b[TagOffset()[i] + j * 4 + 8] = (byte)(XYZ[num1, j] / 0x100);
                                     s2b[TagOffset()[i] + j * 4 + 9] = (byte)(XYZ[num1, j] % 256);
-                                    s2b[TagOffset()[i] + j * 4 + 10] = (byte)((XYZ[num1, j] * 256) % 0x10000);
-                                    s2b[TagOffset()[i] + j * 4 + 11] = (byte)((XYZ[num1, j] * 0x10000) % 0x1000000);
+                                    s2b[TagOffset()[i] + j * 4 + 10] = (byte)((XYZ[num1, j] * 256) % 0x100);
+                                    s2b[TagOffset()[i] + j * 4 + 11] = (byte)((XYZ[num1, j] * 0x10000) % 0x100);
                                 }
                             }
                         }
@@ -285,12 +286,10 @@ namespace DalreNo
         }
         public double IGR()
         {
-            // A negative linear value makes Math.Pow return NaN. NaN fails both clamps, so it
-            // comes back as NaN.
             double value = Math.Pow(CR(), 1 / gamma) * 255;
             if (value > 255)
             { value = 255; }
-            if (value < 0)
+            if (value < 0 || double.IsNaN(value))
             { value = 0; }
             return value;
         }
@@ -299,7 +298,7 @@ namespace DalreNo
             double value = Math.Pow(CG(), 1 / gamma) * 255;
             if (value > 255)
             { value = 255; }
-            if (value < 0)
+            if (value < 0 || double.IsNaN(value))
             { value = 0; }
             return value;
         }
@@ -310,7 +309,7 @@ namespace DalreNo
             double value = Math.Pow(CB(), 1 / gamma) * 254 + 1;
             if (value > 255)
             { value = 255; }
-            if (value < 0)
+            if (value < 0 || double.IsNaN(value))
             { value = 0; }
             return value;
         }
@@ -583,8 +582,8 @@ namespace DalreNo
                                 // gain of 0.75 writes 00 00 C0 00.
                                 s2b[cs + 12] = (byte)((Gain[j]) / 0x100);
                                 s2b[cs + 13] = (byte)((Gain[j]) % 0x100);
-                                s2b[cs + 14] = (byte)(((Gain[j]) * 0x100) % 0x10000);
-                                s2b[cs + 15] = (byte)(((Gain[j]) * 0x10000) % 0x1000000);
+                                s2b[cs + 14] = (byte)(((Gain[j]) * 0x100) % 0x100);
+                                s2b[cs + 15] = (byte)(((Gain[j]) * 0x10000) % 0x100);
                             }
                         }
                     }

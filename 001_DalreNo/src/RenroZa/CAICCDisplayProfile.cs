@@ -224,7 +224,7 @@ namespace RenroZa
             byte[] readerbytes = null;
             try
             {
-                System.IO.FileStream fs = new System.IO.FileStream(strFilePath, System.IO.FileMode.Open, System.IO.FileAccess.Read);
+                using System.IO.FileStream fs = new System.IO.FileStream(strFilePath, System.IO.FileMode.Open, System.IO.FileAccess.Read);
                 if (fs != null)
                 {
                     readerbytes = new byte[fs.Length];
