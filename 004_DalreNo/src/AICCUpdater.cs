@@ -203,10 +203,8 @@ namespace DalreNo
                             {
                                 //start the service.
                                 aiccpSvc.Start();
+                                aiccpSvc.WaitForStatus(ServiceControllerStatus.Running, Constants.AICCPLoaderServiceStartTimeout);
                             }
-                            // ExecuteCommand is sent right after Start without waiting for
-                            // Running; if the service is not ready yet, the call throws and this
-                            // returns false.
                             aiccpSvc.ExecuteCommand((int)Constants.ReApplyServiceCMD);
                         }
                     }
@@ -319,6 +317,7 @@ namespace DalreNo
                             {
                                 //start the service.
                                 aiccpSvc.Start();
+                                aiccpSvc.WaitForStatus(ServiceControllerStatus.Running, Constants.AICCPLoaderServiceStartTimeout);
                             }
                             aiccpSvc.ExecuteCommand(command);
                         }
@@ -346,6 +345,7 @@ namespace DalreNo
                             {
                                 //start the service.
                                 aiccpSvc.Start();
+                                aiccpSvc.WaitForStatus(ServiceControllerStatus.Running, Constants.AICCPLoaderServiceStartTimeout);
                             }
                             aiccpSvc.ExecuteCommand(Constants.PanelIDChangeServiceCMD);
                         }

@@ -384,10 +384,11 @@ namespace DalreNo
                         if (controller != null)
                         {
                             // The custom command needs a running service, so it is started first;
-                            // Start returns before the service reaches Running.
+                            // Start returns before the service reaches Running, so that is waited for.
                             if (controller.Status != ServiceControllerStatus.Running)
                             {
                                 controller.Start();
+                                controller.WaitForStatus(ServiceControllerStatus.Running, Constants.AICCPLoaderServiceStartTimeout);
                             }
                             // Custom service commands must lie in the range 128 to 255, otherwise
                             // ExecuteCommand throws.

@@ -193,6 +193,7 @@ namespace DalreNo.AICC_Updater
                                 if (controller.Status != ServiceControllerStatus.Running)
                                 {
                                     controller.Start();
+                                    controller.WaitForStatus(ServiceControllerStatus.Running, Constants.AICCPLoaderServiceStartTimeout);
                                 }
                                 controller.ExecuteCommand(Constants.PanelIDChangeServiceCMD);
                             }
@@ -203,8 +204,7 @@ namespace DalreNo.AICC_Updater
             }
             catch (Exception)
             {
-                // Failures are swallowed and still reported as true.
-                bStatus = true;
+                bStatus = false;
             }
             return bStatus;
         }

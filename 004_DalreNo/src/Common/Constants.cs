@@ -24,6 +24,11 @@ namespace DalreNo.Common
         public static readonly String AICCPLoaderServiceName = "EvritraAICCLoader";
 
         /// <summary>
+        /// How long a started loader service is waited for to reach Running before a command is sent
+        /// </summary>
+        public static readonly TimeSpan AICCPLoaderServiceStartTimeout = TimeSpan.FromSeconds(30);
+
+        /// <summary>
         /// COmmand Number in Driver to re-apply profile
         /// </summary>
         public static readonly int ReApplyServiceCMD = 0xFD;  //253
