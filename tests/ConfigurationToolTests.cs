@@ -1,5 +1,6 @@
 extern alias component;
 using System;
+using System.Buffers.Binary;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -32,6 +33,12 @@ namespace DalreNo.Tests
                 Assert.Equal(0.640, xyz[0, 0] / (xyz[0, 0] + xyz[0, 1] + xyz[0, 2]), 3);
                 Assert.Equal(0.600, xyz[1, 1] / (xyz[1, 0] + xyz[1, 1] + xyz[1, 2]), 3);
                 Assert.StartsWith("AICCP ", new ICCDataToString { bs = sdr.bs }.dmdd());
+                int dmdd = Array.IndexOf(sdr.TagSignature(), "dmdd");
+                int offset = (int)sdr.TagOffset()[dmdd];
+                int size = BinaryPrimitives.ReadInt32BigEndian(sdr.bs.AsSpan(132 + 12 * dmdd + 8));
+                int length = sdr.bs[offset + 11];
+                Assert.Equal(new byte[size - 13 - length], sdr.bs[(offset + 12 + length)..(offset + size - 1)]);
+                Assert.Equal(3, sdr.bs[offset + size - 1]);
                 Assert.True(File.Exists(Machine.ColorDirectory + Panel.HdrAdaptive));
 
                 AICCProfileManager manager = new AICCProfileManager();
@@ -112,6 +119,9 @@ namespace DalreNo.Tests
                 Assert.Equal(0, machine.Tool("/SA"));
                 Assert.Equal((int)ProfileStatus.ProfileReset, await manager.GetSystemProfileState(Panel.SdrAdaptive, Panel.SdrBase, 1));
                 Assert.Equal((int)ProfileStatus.ProfileDisassociated, await manager.GetUserProfileState(Panel.SdrAdaptive, Panel.SdrBase, 1));
+
+                Registry.LocalMachine.OpenSubKey(Panel.InstanceKey, true).SetValue("Driver", "");
+                Assert.Equal((int)ICCProfileUpdateStatus.Fail, machine.Tool("/RS"));
             }
         }
 

@@ -31,6 +31,10 @@ namespace DalreNo.Tests
             Assert.Equal(1, MetricCollection.VsGetEyeCareModeStatus(1, ref eyeMode, ref temperature, ref inSchedule, ref apiCapability, ref supported, ref response));
             Assert.Equal((1, 4800, 1, 0, 1), (eyeMode, temperature, inSchedule, apiCapability, supported));
 
+            File.WriteAllText(m_settings, File.ReadAllText(m_settings).Replace(",\"value\":\"4800\"", ""));
+            Assert.Equal(1, MetricCollection.VsGetEyeCareModeStatus(1, ref eyeMode, ref temperature, ref inSchedule, ref apiCapability, ref supported, ref response));
+            Assert.Equal((1, 0), (eyeMode, temperature));
+
             Environment.SetEnvironmentVariable("ADDIN_SETTINGS", null);
             Assert.Equal(1, MetricCollection.VsGetEyeCareModeStatus(0, ref eyeMode, ref temperature, ref inSchedule, ref apiCapability, ref supported, ref response));
             Assert.Equal((0, 0, 0, 0, 0), (eyeMode, temperature, inSchedule, apiCapability, supported));

@@ -114,9 +114,8 @@ namespace TelemetrylibAddinbridge
                                             var value = GetJsonLower(jSetting["value"]);
                                             // Convert.ToInt32 on a non-numeric value throws
                                             // FormatException, which lands in the catch and
-                                            // returns 0. An empty value converts as null and gives
-                                            // 0.
-                                            nEyeModeColorTemperature = Convert.ToInt32(value);
+                                            // returns 0. An empty or missing value gives 0.
+                                            nEyeModeColorTemperature = value.Length == 0 ? 0 : Convert.ToInt32(value);
                                         }
                                         else if (settingKey == "InSchedule")
                                         {

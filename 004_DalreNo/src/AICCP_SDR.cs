@@ -137,9 +137,8 @@ namespace DalreNo
             }
             try
             {
-                // The padding added equals the remainder rather than 4 minus it, so the new length
-                // is a multiple of 4 only when the remainder is 0 or 2.
-                int adjustBytes = rawData.Length % 4;// for length has to be multiple of 4 bytes, otherwise windows will fail to load the profile
+                // The padding brings the base profile's length up to the next multiple of 4.
+                int adjustBytes = (4 - rawData.Length % 4) % 4;// for length has to be multiple of 4 bytes, otherwise windows will fail to load the profile
                 // Example: a 500-byte base profile gives 500 + 132 + 12 + 0 = 644 bytes.
                 int MHC2tagDataLength = rawData.Length + MHC2dataSize + MHC2tagSize + adjustBytes;//adjust
                 rawdata = new byte[MHC2tagDataLength];
@@ -393,17 +392,17 @@ namespace DalreNo
             {
 
                 // This is a 15.16 fixed-point encoding: the integer part goes in the top bytes and
-                // the fraction in the bottom bytes, with each byte cast keeping only its low eight
-                // bits. Example: 400.0 gives 01 90 00 00.
+                // the fraction in the bottom bytes, each taken modulo 0x100 before its byte cast.
+                // Example: 400.0 gives 01 90 00 00.
                 Data.bs[TagOffset + 12] = (byte)(MHC2data.MinLuminance / 256);
                 Data.bs[TagOffset + 13] = (byte)((MHC2data.MinLuminance) % 0x100);
-                Data.bs[TagOffset + 14] = (byte)((MHC2data.MinLuminance * 0x100) % 0x10000);
-                Data.bs[TagOffset + 15] = (byte)((MHC2data.MinLuminance * 0x10000) % 0x1000000);
+                Data.bs[TagOffset + 14] = (byte)((MHC2data.MinLuminance * 0x100) % 0x100);
+                Data.bs[TagOffset + 15] = (byte)((MHC2data.MinLuminance * 0x10000) % 0x100);
 
                 Data.bs[TagOffset + 16] = (byte)(MHC2data.MaxLuminance / 256);
                 Data.bs[TagOffset + 17] = (byte)((MHC2data.MaxLuminance) % 0x100);
-                Data.bs[TagOffset + 18] = (byte)((MHC2data.MaxLuminance * 0x100) % 0x10000);
-                Data.bs[TagOffset + 19] = (byte)((MHC2data.MaxLuminance * 0x10000) % 0x1000000);
+                Data.bs[TagOffset + 18] = (byte)((MHC2data.MaxLuminance * 0x100) % 0x100);
+                Data.bs[TagOffset + 19] = (byte)((MHC2data.MaxLuminance * 0x10000) % 0x100);
             }
             catch (Exception)
             {
@@ -433,8 +432,8 @@ namespace DalreNo
                         int curM = (int)(TagOffset + offset + (i * 4 + j) * 4);
                         Data.bs[curM] = (byte)(MHC2data.CSmatrix[i, j] / 256);
                         Data.bs[curM + 1] = (byte)((MHC2data.CSmatrix[i, j]) % 0x100);
-                        Data.bs[curM + 2] = (byte)((MHC2data.CSmatrix[i, j] * 0x100) % 0x10000);
-                        Data.bs[curM + 3] = (byte)((MHC2data.CSmatrix[i, j] * 0x10000) % 0x1000000);
+                        Data.bs[curM + 2] = (byte)((MHC2data.CSmatrix[i, j] * 0x100) % 0x100);
+                        Data.bs[curM + 3] = (byte)((MHC2data.CSmatrix[i, j] * 0x10000) % 0x100);
                     }
                 }
             }
@@ -537,6 +536,7 @@ namespace DalreNo
             }
             catch (Exception)
             {
+                m_bytesApplied = null;
                 bstatus = false;
             }
 

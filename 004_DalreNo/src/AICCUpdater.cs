@@ -125,7 +125,7 @@ namespace DalreNo
                 if (!IsRegistryValueAvailable(Constants.AICCUserStateRegistryNode, Constants.State))
                 {
                     //fresh iss install
-                    await WriteUsrInstallState();
+                    bStatus = await WriteUsrInstallState();
                     // updateStatus is never changed from Success, so the result depends only on
                     // bStatus.
                     return bStatus && (updateStatus == ICCProfileUpdateStatus.Success);
@@ -397,8 +397,8 @@ namespace DalreNo
                 }
                 else if (await IsEnabled())
                 {
-                    // Only a thrown exception inside UpdateUserInstallState makes it return false,
-                    // so only that case ends with Fail here.
+                    // UpdateUserInstallState returns false when the first-run state could not be
+                    // written, and that ends with Fail here.
                     if (await UpdateUserInstallState() == false) //fresh install
                     {
                         return ICCProfileUpdateStatus.Fail;

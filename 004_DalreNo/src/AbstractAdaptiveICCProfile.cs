@@ -328,8 +328,6 @@ namespace DalreNo
         /// <returns>ICCProfileUpdateStatus</returns>
         public async Task<ICCProfileUpdateStatus> ForceResetDefaultProfile(WinProfileType type)
         {
-            // The value from Load is overwritten on every path. If the reset returns false, ret
-            // keeps the Success that Load produced.
             ICCProfileUpdateStatus ret = ICCProfileUpdateStatus.Success;
             try
             {
@@ -347,10 +345,7 @@ namespace DalreNo
 
                 // Sets the base profile back, not the adaptive one.
                 bool status = await ResetDefaultProfile(type);
-                if (status)
-                {
-                    ret = ICCProfileUpdateStatus.Success;
-                }
+                ret = status ? ICCProfileUpdateStatus.Success : ICCProfileUpdateStatus.Fail;
             }
             catch (Exception)
             {
@@ -696,7 +691,7 @@ namespace DalreNo
                     // Load the Windows ICC file and hash data
                     ICCdata_original = LoadFromFile(def_FileName);
 
-                    SHA256 sha256Hash = SHA256.Create();
+                    using SHA256 sha256Hash = SHA256.Create();
                     m_baseICCsha256HashBytes = sha256Hash.ComputeHash(ICCdata_original);
 
                     // ICCdata_updated is where we will change the profile.

@@ -54,7 +54,7 @@ namespace DalreNo
             }
             catch (Exception)
             {
-
+                edid = null;
             }
             // Returns null if construction or flattening throws, and the caller then fails on the
             // null before any field or the initialized flag is set.

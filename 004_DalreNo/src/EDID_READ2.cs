@@ -52,7 +52,6 @@ namespace DalreNo
             }
             catch (Exception)
             {
-                // Instance ignores this result, so callers get the object even on failure.
                 bStatus = false;
             }
             return bStatus;
@@ -60,6 +59,10 @@ namespace DalreNo
 
         private EDID_READ2() { }
 
+        /// <summary>
+        /// Returns null when the EDID could not be read; a failed read is not cached, so the next
+        /// call reads again.
+        /// </summary>
         public static async Task<EDID_READ2> Instance()
         {
 
@@ -72,8 +75,13 @@ namespace DalreNo
                 {
                     if (instance == null)
                     {
-                        instance = new EDID_READ2();
-                        await instance.Initialize();
+                        // Published only once Initialize has filled it, so a caller passing the
+                        // outer check never gets a half-built instance.
+                        EDID_READ2 edidRead = new EDID_READ2();
+                        if (await edidRead.Initialize())
+                        {
+                            instance = edidRead;
+                        }
                     }
                 }
                 finally

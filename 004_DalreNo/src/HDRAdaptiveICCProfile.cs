@@ -114,10 +114,14 @@ namespace DalreNo
             {
                 DalreNo.AICC_Install.HDR.AICCP_HDR aiccp = await DalreNo.AICC_Install.HDR.AICCP_HDR.CreateAsync(ICCdata_original, nCIEXYZ, EDID_e1);
 
-                // A null result leaves ICCdata_updated unchanged but still returns true.
-                if (aiccp != null)
+                // A null result or a failed build leaves ICCdata_updated unchanged and fails.
+                if (aiccp != null && aiccp.Data != null)
                 {
                     ICCdata_updated = aiccp.Data;
+                }
+                else
+                {
+                    success = false;
                 }
 
             }

@@ -60,12 +60,12 @@ namespace DalreNo
                                         if (XYZ[k, j] < 0) { XYZ[k, j] += 65536; }
                                         // Each XYZ tag stores three 4-byte numbers, starting 8
                                         // bytes into the tag. Example: 0.9642 gives bytes 0, 0,
-                                        // 246 and 216 (the last two are 246.8 and 63181 truncated
-                                        // to a byte).
+                                        // 246 and 213 (246.8 and 63189.8 taken modulo 256, then
+                                        // truncated to a byte).
                                         r[o[i] + j * 4 + 8] = (byte)(XYZ[k, j] / 256);
                                         r[o[i] + j * 4 + 9] = (byte)(XYZ[k, j] % 256);
-                                        r[o[i] + j * 4 + 10] = (byte)(XYZ[k, j] * 256 % 65536);
-                                        r[o[i] + j * 4 + 11] = (byte)(XYZ[k, j] * 65536 % 16777216);
+                                        r[o[i] + j * 4 + 10] = (byte)(XYZ[k, j] * 256 % 256);
+                                        r[o[i] + j * 4 + 11] = (byte)(XYZ[k, j] * 65536 % 256);
                                     }
 
                                 }

@@ -43,8 +43,8 @@ namespace DalreNo
                                         // Example: 0.5 gives bytes 0, 0, 128 and 0.
                                         r[pSub + 12] = (byte)(Gain[j] / 256);
                                         r[pSub + 13] = (byte)(Gain[j] % 256);
-                                        r[pSub + 14] = (byte)(Gain[j] * 256 % 65536);
-                                        r[pSub + 15] = (byte)(Gain[j] * 65536 % 16777216);
+                                        r[pSub + 14] = (byte)(Gain[j] * 256 % 256);
+                                        r[pSub + 15] = (byte)(Gain[j] * 65536 % 256);
                                     }
                                 }
                             }

@@ -79,10 +79,14 @@ namespace DalreNo
             try
             {
                 AICCP_SDR AICCdata = await AICCP_SDR.CreateAsync(ICCdata_original, nCIEXYZ, EDID_e1);
-                // A null builder leaves ICCdata_updated unchanged yet still reports success.
-                if (AICCdata != null)
+                // A null builder or a failed build leaves ICCdata_updated unchanged and fails.
+                if (AICCdata != null && AICCdata.Data != null)
                 {
                     ICCdata_updated = AICCdata.Data;
+                }
+                else
+                {
+                    bStatus = false;
                 }
             }
             catch (Exception)

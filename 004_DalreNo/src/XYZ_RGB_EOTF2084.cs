@@ -29,8 +29,8 @@ namespace DalreNo
         public double IGR()
         {
             // The exponents are m1 = 2610/16384 and m2 = 78.84375. c2 = 18.8515625 and c3 =
-            // 18.6875. A negative channel value gives NaN in Math.Pow.
-            double intensitygainRS = Math.Pow(CR(), 0.1593017578125);
+            // 18.6875. A negative channel value, outside the gamut, counts as 0.
+            double intensitygainRS = Math.Pow(Math.Max(CR(), 0), 0.1593017578125);
             intensitygainRS = (0.835938 + 18.8515625 * intensitygainRS) / (1.0 + 18.6875 * intensitygainRS);
             intensitygainRS = Math.Pow(intensitygainRS, 78.84375);
             // This scales the curve output by 1019. An input of 0 gives about 0.835938^78.84 ×
@@ -40,7 +40,7 @@ namespace DalreNo
         }
         public double IGG()
         {
-            double intensitygainRS = Math.Pow(CG(), 0.1593017578125);
+            double intensitygainRS = Math.Pow(Math.Max(CG(), 0), 0.1593017578125);
             intensitygainRS = (0.835938 + 18.8515625 * intensitygainRS) / (1.0 + 18.6875 * intensitygainRS);
             intensitygainRS = Math.Pow(intensitygainRS, 78.84375);
             intensitygainRS *= 1019.0;
@@ -48,7 +48,7 @@ namespace DalreNo
         }
         public double IGB()
         {
-            double intensitygainRS = Math.Pow(CB(), 0.1593017578125);
+            double intensitygainRS = Math.Pow(Math.Max(CB(), 0), 0.1593017578125);
             intensitygainRS = (0.835938 + 18.8515625 * intensitygainRS) / (1.0 + 18.6875 * intensitygainRS);
             intensitygainRS = Math.Pow(intensitygainRS, 78.84375);
             intensitygainRS *= 1019.0;

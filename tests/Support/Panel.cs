@@ -7,7 +7,8 @@ namespace DalreNo.Tests
     /// </summary>
     internal static class Panel
     {
-        public const string DeviceParametersKey = @"SYSTEM\CurrentControlSet\Enum\DISPLAY\ABC9B0A\4&2a3b4c5d&0&UID8388688\Device Parameters";
+        public const string InstanceKey = @"SYSTEM\CurrentControlSet\Enum\DISPLAY\ABC9B0A\4&2a3b4c5d&0&UID8388688";
+        public const string DeviceParametersKey = InstanceKey + @"\Device Parameters";
 
         public const string SdrBase = "TPLCD_9B0A_SDR.icm";
         public const string SdrAdaptive = "AICCP_V1_TPLCD_9B0A_SDR.icm";

@@ -66,7 +66,7 @@ namespace DalreNo
                                     // The four bytes are the integer high byte, the integer low
                                     // byte, then two fraction bytes, each taken modulo 256 so the
                                     // byte cast stays in range. For example, 0.9642 gives 00 00 F6
-                                    // D8, because 0.9642 × 256 ≈ 246.8 and the byte cast truncates
+                                    // D5, because 0.9642 × 256 ≈ 246.8 and the byte cast truncates
                                     // the fractional part.
                                     s2b[TagOffset()[i] + j * 4 + 8] = (byte)(XYZ[num1, j] / 0x100);
                                     s2b[TagOffset()[i] + j * 4 + 9] = (byte)(XYZ[num1, j] % 256);

@@ -37,14 +37,9 @@ namespace DalreNo.Common
 
                     if (assembly != null && !string.IsNullOrEmpty(assembly.Location))
                     {
-                        UriBuilder? uri = new UriBuilder(assembly.Location);
-
-                        if (uri != null && !string.IsNullOrEmpty(uri.Path))
-                        {
-                            // The URI path escapes characters, so a space arrives as %20 and must
-                            // be unescaped before use as a file path.
-                            strDirectory = Path.GetDirectoryName(Uri.UnescapeDataString(uri.Path));
-                        }
+                        // The location is a plain file path, not a URI, so a '#' or a '%' in a
+                        // folder name stays part of the directory.
+                        strDirectory = Path.GetDirectoryName(assembly.Location);
                     }
                 }
                 catch (Exception)

@@ -20,14 +20,9 @@ namespace DalreNo.Common
 
                     if (executingAssembly != null && !string.IsNullOrEmpty(executingAssembly.Location))
                     {
-                        UriBuilder uri = new UriBuilder(executingAssembly.Location);
-
-                        if (uri != null && !string.IsNullOrEmpty(uri.Path))
-                        {
-                            // The path is unescaped so characters such as spaces, which UriBuilder
-                            // percent-encodes, come back as they are on disk.
-                            assemblyDirectory = System.IO.Path.GetDirectoryName(Uri.UnescapeDataString(uri.Path));
-                        }
+                        // The location is a plain file path, not a URI, so a '#' or a '%' in a
+                        // folder name stays part of the directory.
+                        assemblyDirectory = System.IO.Path.GetDirectoryName(executingAssembly.Location);
                     }
 
                 }

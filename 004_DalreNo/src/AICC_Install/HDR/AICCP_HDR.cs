@@ -54,7 +54,8 @@ namespace DalreNo.AICC_Install.HDR
                 });
             }
             catch (Exception ex)
-            {           
+            {
+                m_bytesApplied = null;
                 bStatus = false;
             }
             return bStatus;

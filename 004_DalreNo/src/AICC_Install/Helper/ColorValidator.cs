@@ -1,6 +1,7 @@
 using AICCCoreComponent;
 using DalreNo.AICC_Install.Helper;
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
@@ -45,7 +46,7 @@ namespace DalreNo.AICC_Install.Helper
         /// Keys here are the single-bound names such as RxMin. They are filled from the registry
         /// pairs such as RxMinMax.
         /// </summary>
-        private Dictionary<String, double> _colorValues = new Dictionary<string, double>();
+        private ConcurrentDictionary<String, double> _colorValues = new ConcurrentDictionary<string, double>();
 
         // locking object
         private static readonly Object _lock = new Object();

@@ -41,12 +41,12 @@ namespace DalreNo.AICC_Install.Helper
                                 // length followed by the characters.
                                 int len = bs[(int)tagOff[i] + 11];
                                 
-                               /*Write the length of the new string value if it is less than 60 bytes*/
-                                if (dmdd.Length < 60) 
+                               /*Write the length of the new string value if it is less than 60 bytes or shorter than the old one*/
+                                if (dmdd.Length < 60 || dmdd.Length < len)
                                 {
-                                    // Strings of 60 characters or more keep the old length byte.
-                                    // Only that many characters are copied, so the written text is
-                                    // cut to the old length.
+                                    // Strings of 60 characters or more that are longer than the
+                                    // old text keep the old length byte. Only that many characters
+                                    // are copied, so the written text is cut to the old length.
                                     len = dmdd.Length;
                                     x[(int)tagOff[i] + 11] = (byte)len;
                                 }
@@ -65,9 +65,9 @@ namespace DalreNo.AICC_Install.Helper
                                 {
                                     x[(int)tagOff[i] + len + Offset + j] = 0;
                                 }
-                                // Writes 3 at offset+size-len-13. That is one byte past the
-                                // cleared run only when len equals dmdd.Length.
-                                x[(int)(tagOff[i] + tagSize[i]) - (int)dmdd.Length - 13] = 03;
+                                // Writes 3 in the byte right after the cleared run, the tag's last
+                                // byte when len equals dmdd.Length.
+                                x[(int)tagOff[i] + len + Offset + (int)tagSize[i] - (int)dmdd.Length - 13] = 03;
                             }
 
                         }
