@@ -166,7 +166,7 @@ namespace DalreNo.Tests
                 Assert.Equal(0, machine.Tool("/RS"));
                 AICCProfileManager manager = new AICCProfileManager();
                 RegistryKey state = Registry.CurrentUser.OpenSubKey(Constants.AICCUserStateRegistryNode, true);
-                using (Process agent = machine.Start("dotnet", Path.Combine(Machine.RepositoryRoot, "004_DalreNo", "bin", Machine.Configuration, "net10.0", "DalreNo.dll"), "/usragent"))
+                using (Process agent = machine.Start("dotnet", Path.Combine(Machine.RepositoryRoot, "DalreNo", "bin", Machine.Configuration, "net10.0", "DalreNo.dll"), "/usragent"))
                 {
                     await Until(async () => Panel.LoaderCommands is string[] commands && commands.Contains(Constants.SysProfileResetOrDisassocCMD.ToString()));
                     await Task.Delay(1000);

@@ -1,4 +1,4 @@
-// Stand-in for the add-in SDK that 003_TelemetrylibAddinbridge imports: JSON serialization, the RPC request and
+// Stand-in for the add-in SDK that TelemetrylibAddinbridge imports: JSON serialization, the RPC request and
 // response, the RPC client, the telemetry logger and the logger, with only the members the bridge calls. The RPC client
 // hands each request to the stand-in system-management service (SystemManagementService.cs); the telemetry logger
 // appends each event as a JSON line to the file named by env ADDIN_TELEMETRY.

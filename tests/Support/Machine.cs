@@ -47,12 +47,12 @@ namespace DalreNo.Tests
         /// <summary>
         /// Runs the configuration tool; the result is its exit code.
         /// </summary>
-        public int Tool(params string[] arguments) => Run(new[] { "dotnet", Program("004_DalreNo", "DalreNo") }.Concat(arguments).ToArray());
+        public int Tool(params string[] arguments) => Run(new[] { "dotnet", Program("DalreNo", "DalreNo") }.Concat(arguments).ToArray());
 
         /// <summary>
         /// Runs the reapply agent; the result is its exit code.
         /// </summary>
-        public int Agent() => Run("dotnet", Program("001_DalreNo", "TalteTia"));
+        public int Agent() => Run("dotnet", Program("TalteTia", "TalteTia"));
 
         public Process Start(params string[] command)
         {
