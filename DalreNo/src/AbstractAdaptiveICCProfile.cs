@@ -634,9 +634,8 @@ namespace DalreNo
             bool ret = true;
             try
             {
-                // 260 characters is the classic MAX_PATH limit. A zero return from
-                // GetSystemDirectory means failure.
-                StringBuilder sb = new StringBuilder(260);
+                // A zero return from GetSystemDirectory means failure.
+                StringBuilder sb = new StringBuilder(NativeMethods.MAX_PATH);
                 if (sb != null)
                 {
                     // A return larger than the capacity means the buffer was too small. That case
