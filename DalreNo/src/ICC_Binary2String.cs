@@ -113,7 +113,7 @@ namespace DalreNo
                         int row = Array.IndexOf(new String[] { "rXYZ", "gXYZ", "bXYZ", "wtpt", "bkpt" }, Signature[i]);
                         for (int j = 0; (row >= 0) && (j < 3); j++)
                         {
-                            hex2float32 value = new hex2float32() { bs = bs, num1 = (UInt32)(Offset[i] + 8 + (j * 4)) };
+                            hex2float32 value = new hex2float32() { bs = bs, offset = (UInt32)(Offset[i] + 8 + (j * 4)) };
                             XYZ[row, j] = value.output();
                         }
                     }

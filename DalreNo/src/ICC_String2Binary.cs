@@ -1,6 +1,4 @@
 using System;
-using System.Runtime;
-using System.Security.Claims;
 namespace DalreNo
 {
     public class ICC_String2Binary
@@ -27,8 +25,7 @@ namespace DalreNo
             {
                 if (bs != null)
                 {
-                    r = new byte[bs.Length];
-                    // This replaces the new array, so every write below changes bs itself.
+                    // Every write below changes bs itself.
                     r = bs;
                     uint n = TagCount();
                     string[] s = TagSignature();

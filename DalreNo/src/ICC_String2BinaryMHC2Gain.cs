@@ -19,7 +19,6 @@ namespace DalreNo
                     if (Gain != null)
                     {
 
-                        r = new byte[bs.Length];
                         // r refers to bs itself, so the writes below change the caller's array.
                         r = bs;
                         uint n = TagCount();

@@ -28,17 +28,17 @@ namespace DalreNo
         {
             // iR is a float, so the division is not integer division. Example: iR=128, gamma=2.2
             // gives about 0.22.
-            return (float)Math.Pow((double)(this.iR / 255), (double)this.gamma);
+            return (float)Math.Pow(this.iR / 255, this.gamma);
         }
 
         public float G()
         {
-            return (float)Math.Pow((double)(this.iG / 255), (double)this.gamma);
+            return (float)Math.Pow(this.iG / 255, this.gamma);
         }
 
         public float B()
         {
-            return (float)Math.Pow((double)(this.iB / 255), (double)this.gamma);
+            return (float)Math.Pow(this.iB / 255, this.gamma);
         }
 
         public float X()
@@ -776,7 +776,7 @@ namespace DalreNo
                 if ((count != 0) && (bs != null))
                 {
                     signature = new string[count];
-                    int offset = (int)128 + 4;
+                    int offset = 128 + 4;
                     for (int a = 0; a < count; a++)
                     {
                         signature[a] = ((char)bs[offset + a * 12]).ToString() + ((char)bs[offset + a * 12 + 1]).ToString() + ((char)bs[offset + a * 12 + 2]).ToString() + ((char)bs[offset + a * 12 + 3]).ToString();
@@ -1076,7 +1076,7 @@ namespace DalreNo
         /// </summary>
         public MHC2 Mhc2tag()
         {
-            MHC2 outstr = new MHC2();
+            MHC2 mhc2 = new MHC2();
             try
             {
                 hex2float32 hex2float32 = new hex2float32();
@@ -1087,23 +1087,23 @@ namespace DalreNo
                 {
                     if (this.TagSignature()[a] == "MHC2")
                     {
-                        hex2float32.num1 = this.TagOffset()[a] + 12;
-                        outstr.MinLuminance = hex2float32.output();
-                        hex2float32.num1 = this.TagOffset()[a] + 16;
-                        outstr.MaxLuminance = hex2float32.output();
+                        hex2float32.offset = this.TagOffset()[a] + 12;
+                        mhc2.MinLuminance = hex2float32.output();
+                        hex2float32.offset = this.TagOffset()[a] + 16;
+                        mhc2.MaxLuminance = hex2float32.output();
                         float[,] CSmatrix = new float[4, 3];
                         for (int b = 0; b < 4; b++)
                         {
                             for (int c = 0; c < 3; c++)
                             {
-                                hex2int32.num1 = this.TagOffset()[a] + 20;
+                                hex2int32.offset = this.TagOffset()[a] + 20;
                                 uint first_offset = (uint)hex2int32.output();
                                 // Element (row c, column b) is at (c*4+b)*4 bytes past the matrix
                                 // start. Example: c=1, b=2 gives 24.
-                                hex2float32.num1 = (uint)(this.TagOffset()[a] + first_offset + ((c * 0b100 + b) * 0b100));
+                                hex2float32.offset = (uint)(this.TagOffset()[a] + first_offset + ((c * 0b100 + b) * 0b100));
                                 CSmatrix[b, c] = hex2float32.output();
                             }
-                            outstr.CSmatrix = CSmatrix;
+                            mhc2.CSmatrix = CSmatrix;
                         }
                     }
                 }
@@ -1111,7 +1111,7 @@ namespace DalreNo
             catch (Exception ex)
             { }
 
-            return outstr;
+            return mhc2;
         }
 
         /// <summary>
@@ -1120,28 +1120,28 @@ namespace DalreNo
         /// </summary>
         public bool mhc2_status()
         {
-            bool outstr = false;
+            bool found = false;
             for (int a = 0; a < this.TagCount(); a++)
             {
                 if (this.TagSignature()[a] == "MHC2")
                 {
-                    outstr = true;
+                    found = true;
                 }
             }
-            return outstr;
+            return found;
         }
 
         public bool dvb1_status()
         {
-            bool outstr = false;
+            bool found = false;
             for (int a = 0; a < this.TagCount(); a++)
             {
                 if (this.TagSignature()[a] == "DVB1")
                 {
-                    outstr = true;
+                    found = true;
                 }
             }
-            return outstr;
+            return found;
         }
 
     }

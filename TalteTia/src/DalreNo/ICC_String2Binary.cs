@@ -23,34 +23,32 @@ namespace DalreNo
             {
                 if (bs != null)
                 {
-                    s2b = new byte[bs.Length];
-                    // This replaces the fresh array with bs itself, so the writes below go
-                    // straight into the input buffer.
+                    // The writes below go straight into the input buffer.
                     s2b = bs;
                     for (int i = 0; i < TagCount(); i++)
                     {
                         // 8 marks a tag that is not handled. XYZ rows 0 to 4 are red, green, blue,
                         // white and black, and TRC indexes 0 to 2 are red, green and blue.
-                        Int32 num1 = 8;
+                        Int32 row = 8;
                         if (TagSignature()[i] == "rXYZ")
-                        { num1 = 0; }
+                        { row = 0; }
                         if (TagSignature()[i] == "gXYZ")
-                        { num1 = 1; }
+                        { row = 1; }
                         if (TagSignature()[i] == "bXYZ")
-                        { num1 = 2; }
+                        { row = 2; }
                         if (TagSignature()[i] == "wtpt")
-                        { num1 = 3; }
+                        { row = 3; }
                         if (TagSignature()[i] == "bkpt")
-                        { num1 = 4; }
+                        { row = 4; }
                         if (TagSignature()[i] == "rTRC")
-                        { num1 = 5; }
+                        { row = 5; }
                         if (TagSignature()[i] == "gTRC")
-                        { num1 = 6; }
+                        { row = 6; }
                         if (TagSignature()[i] == "bTRC")
-                        { num1 = 7; }
+                        { row = 7; }
                         // Each XYZ tag has an 8-byte header (signature plus reserved bytes),
                         // followed by three 4-byte s15Fixed16 numbers.
-                        if (num1 < 5)
+                        if (row < 5)
                         {
                             for (int j = 0; j < 3; j++)
                             {
@@ -59,32 +57,32 @@ namespace DalreNo
                                     // Negative values are moved into the unsigned 16-bit range
                                     // before splitting into bytes. For example, -0.5 becomes
                                     // 65535.5.
-                                    if (XYZ[num1, j] < 0)
+                                    if (XYZ[row, j] < 0)
                                     {
-                                        XYZ[num1, j] += 0x10000;
+                                        XYZ[row, j] += 0x10000;
                                     }
                                     // The four bytes are the integer high byte, the integer low
                                     // byte, then two fraction bytes, each taken modulo 256 so the
                                     // byte cast stays in range. For example, 0.9642 gives 00 00 F6
                                     // D5, because 0.9642 × 256 ≈ 246.8 and the byte cast truncates
                                     // the fractional part.
-                                    s2b[TagOffset()[i] + j * 4 + 8] = (byte)(XYZ[num1, j] / 0x100);
-                                    s2b[TagOffset()[i] + j * 4 + 9] = (byte)(XYZ[num1, j] % 256);
-                                    s2b[TagOffset()[i] + j * 4 + 10] = (byte)((XYZ[num1, j] * 256) % 0x100);
-                                    s2b[TagOffset()[i] + j * 4 + 11] = (byte)((XYZ[num1, j] * 0x10000) % 0x100);
+                                    s2b[TagOffset()[i] + j * 4 + 8] = (byte)(XYZ[row, j] / 0x100);
+                                    s2b[TagOffset()[i] + j * 4 + 9] = (byte)(XYZ[row, j] % 256);
+                                    s2b[TagOffset()[i] + j * 4 + 10] = (byte)((XYZ[row, j] * 256) % 0x100);
+                                    s2b[TagOffset()[i] + j * 4 + 11] = (byte)((XYZ[row, j] * 0x10000) % 0x100);
                                 }
                             }
                         }
                         // The TRC is patched only when the curve count byte is 1, meaning a single
                         // u8Fixed8 gamma. Full curve tables are left alone.
-                        if (num1 >= 5 && num1 < 8)
+                        if (row >= 5 && row < 8)
                         {
                             if (s2b[TagOffset()[i] + 11] == 1 && TRC != null)
                             {
                                 // A gamma of 2.2 writes 02 here. The next byte takes the
                                 // fractional part scaled by 256.
-                                s2b[TagOffset()[i] + 12] = (byte)(TRC[num1 - 5]);
-                                s2b[TagOffset()[i] + 13] = (byte)((TRC[num1 - 5] * 0x100) % 0x100);
+                                s2b[TagOffset()[i] + 12] = (byte)(TRC[row - 5]);
+                                s2b[TagOffset()[i] + 13] = (byte)((TRC[row - 5] * 0x100) % 0x100);
                             }
                         }
                     }
@@ -101,19 +99,19 @@ namespace DalreNo
         /// </summary>
         public UInt32 TagCount()
         {
-            UInt32 num1 = 0;
+            UInt32 tagCount = 0;
             try
             {
                 if (bs != null)
                 {
-                    num1 = bs[128] * 0x1000000u + bs[129] * 0x10000u + bs[130] * 0x100u + bs[131];
+                    tagCount = bs[128] * 0x1000000u + bs[129] * 0x10000u + bs[130] * 0x100u + bs[131];
                 }
             }
             catch (Exception e)
             {
-                num1 = 0;
+                tagCount = 0;
             }
-            return num1;
+            return tagCount;
         }
 
 
@@ -123,23 +121,23 @@ namespace DalreNo
         /// </summary>
         public string[] TagSignature()
         {
-            string[] str1 = null;
-            Int32 num1 = 132;
-            UInt32 num2 = 0;
+            string[] signatures = null;
+            Int32 signatureStart = 132;
+            UInt32 tagCount = 0;
             try
             {
-                num2 = TagCount();
-                if (num2 != 0 && bs != null)
+                tagCount = TagCount();
+                if (tagCount != 0 && bs != null)
                 {
-                    str1 = new string[num2];
+                    signatures = new string[tagCount];
                     for (Int32 i = 0; i < (Int32)TagCount(); i++)
                     {
-                        str1[i] = ((char)bs[num1 + i * 12]).ToString() + ((char)bs[num1 + i * 12 + 1]).ToString() + ((char)bs[num1 + i * 12 + 2]).ToString() + ((char)bs[num1 + i * 12 + 3]).ToString();
+                        signatures[i] = ((char)bs[signatureStart + i * 12]).ToString() + ((char)bs[signatureStart + i * 12 + 1]).ToString() + ((char)bs[signatureStart + i * 12 + 2]).ToString() + ((char)bs[signatureStart + i * 12 + 3]).ToString();
                     }
                 }
             }
             catch (Exception e) { }
-            return str1;
+            return signatures;
         }
 
         /// <summary>
@@ -147,24 +145,24 @@ namespace DalreNo
         /// </summary>
         public UInt32[] TagOffset()
         {
-            UInt32[] num1 = null;
-            Int32 num2 = 136;
-            UInt32 num3 = 0;
+            UInt32[] offsets = null;
+            Int32 offsetStart = 136;
+            UInt32 tagCount = 0;
             try
             {
-                num3 = TagCount();
-                if (num3 != 0 && bs != null)
+                tagCount = TagCount();
+                if (tagCount != 0 && bs != null)
                 {
-                    num1 = new UInt32[num3];
+                    offsets = new UInt32[tagCount];
 
                     for (Int32 i = 0; i < (Int32)TagCount(); i++)
                     {
-                        num1[i] = bs[num2 + i * 12] * 0x1000000u + bs[num2 + i * 12 + 1] * 0x10000u + bs[num2 + i * 12 + 2] * 0x100u + bs[num2 + i * 12 + 3];
+                        offsets[i] = bs[offsetStart + i * 12] * 0x1000000u + bs[offsetStart + i * 12 + 1] * 0x10000u + bs[offsetStart + i * 12 + 2] * 0x100u + bs[offsetStart + i * 12 + 3];
                     }
                 }
             }
             catch (Exception e) { }
-            return num1;
+            return offsets;
         }
 
         /// <summary>
@@ -172,34 +170,34 @@ namespace DalreNo
         /// </summary>
         public UInt32[] TagSize()
         {
-            UInt32[] num1 = null;
-            Int32 num2 = 140;
-            UInt32 num3 = 0;
+            UInt32[] sizes = null;
+            Int32 sizeStart = 140;
+            UInt32 tagCount = 0;
 
             try
             {
-                num3 = TagCount();
-                if (num3 != 0 && bs != null)
+                tagCount = TagCount();
+                if (tagCount != 0 && bs != null)
                 {
-                    num1 = new UInt32[num3];
+                    sizes = new UInt32[tagCount];
                     for (Int32 i = 0; i < TagCount(); i++)
                     {
-                        num1[i] = bs[num2 + i * 12] * 0x1000000u + bs[num2 + i * 12 + 1] * 0x10000u + bs[num2 + i * 12 + 2] * 0x100u + bs[num2 + i * 12 + 3];
+                        sizes[i] = bs[sizeStart + i * 12] * 0x1000000u + bs[sizeStart + i * 12 + 1] * 0x10000u + bs[sizeStart + i * 12 + 2] * 0x100u + bs[sizeStart + i * 12 + 3];
                     }
                 }
             }
             catch (Exception e) { }
 
-            return num1;
+            return sizes;
         }
     }
     /// <summary>
-    /// Decodes a big-endian s15Fixed16 value at bs[num1]. For example, 00 01 80 00 gives 1.5, and
+    /// Decodes a big-endian s15Fixed16 value at bs[offset]. For example, 00 01 80 00 gives 1.5, and
     /// FF FF 80 00 gives -0.5 after the wrap below. It returns 0 on null or out-of-range input.
     /// </summary>
     public class hex2float32
     {
-        public UInt32 num1 { get; set; }
+        public UInt32 offset { get; set; }
         public byte[] bs { get; set; }
 
         public float output()
@@ -210,7 +208,7 @@ namespace DalreNo
             {
                 if (bs != null)
                 {
-                    value = (float)((bs[num1] << 8) + bs[num1 + 1] + ((float)bs[num1 + 2] / 256) + (float)((float)bs[num1 + 3] / 0x10000));
+                    value = (float)((bs[offset] << 8) + bs[offset + 1] + ((float)bs[offset + 2] / 256) + (float)((float)bs[offset + 3] / 0x10000));
                     // This turns the unsigned 16-bit integer part into a signed value.
                     if (value >= 32768)
                     {
@@ -224,11 +222,11 @@ namespace DalreNo
         }
     }
     /// <summary>
-    /// Reads a big-endian 32-bit integer at bs[num1]. It returns 0 on null or out-of-range input.
+    /// Reads a big-endian 32-bit integer at bs[offset]. It returns 0 on null or out-of-range input.
     /// </summary>
     public class hex2int32
     {
-        public UInt32 num1 { get; set; }
+        public UInt32 offset { get; set; }
         public byte[] bs { get; set; }
 
         public Int32 output()
@@ -238,7 +236,7 @@ namespace DalreNo
             {
                 if (bs != null)
                 {
-                    value = (bs[num1] << 24) + (bs[num1 + 1] << 16) + (bs[num1 + 2] << 8) + bs[num1 + 3];
+                    value = (bs[offset] << 24) + (bs[offset + 1] << 16) + (bs[offset + 2] << 8) + bs[offset + 3];
                 }
             }
             catch (Exception e) { }
@@ -385,83 +383,83 @@ namespace DalreNo
 
         public UInt32 TagCount()
         {
-            UInt32 num1 = 0;
+            UInt32 tagCount = 0;
             try
             {
                 if (bs != null)
                 {
-                    num1 = bs[128] * 0x1000000u + bs[129] * 0x10000u + bs[130] * 0x100u + bs[131];
+                    tagCount = bs[128] * 0x1000000u + bs[129] * 0x10000u + bs[130] * 0x100u + bs[131];
                 }
             }
             catch (Exception e)
             {
-                num1 = 0;
+                tagCount = 0;
             }
-            return num1;
+            return tagCount;
         }
         public string[] TagSignature()
         {
-            string[] str1 = null;
-            Int32 num1 = 132;
+            string[] signatures = null;
+            Int32 signatureStart = 132;
             try
             {
                 if (TagCount() != 0)
                 {
-                    str1 = new string[(Int32)TagCount()];
+                    signatures = new string[(Int32)TagCount()];
                     for (Int32 i = 0; i < (Int32)TagCount(); i++)
                     {
                         if (bs != null)
                         {
-                            str1[i] = ((char)bs[num1 + i * 12]).ToString() + ((char)bs[num1 + i * 12 + 1]).ToString() + ((char)bs[num1 + i * 12 + 2]).ToString() + ((char)bs[num1 + i * 12 + 3]).ToString();
+                            signatures[i] = ((char)bs[signatureStart + i * 12]).ToString() + ((char)bs[signatureStart + i * 12 + 1]).ToString() + ((char)bs[signatureStart + i * 12 + 2]).ToString() + ((char)bs[signatureStart + i * 12 + 3]).ToString();
                         }
                     }
                 }
             }
             catch (Exception e) { }
-            return str1;
+            return signatures;
         }
         public UInt32[] TagOffset()
         {
-            UInt32[] num1 = null;
-            Int32 num2 = 136;
-            UInt32 num3 = 0;
+            UInt32[] offsets = null;
+            Int32 offsetStart = 136;
+            UInt32 tagCount = 0;
             try
             {
-                num3 = TagCount();
-                if (num3 != 0 && bs != null)
+                tagCount = TagCount();
+                if (tagCount != 0 && bs != null)
                 {
-                    num1 = new UInt32[num3];
+                    offsets = new UInt32[tagCount];
 
                     for (Int32 i = 0; i < (Int32)TagCount(); i++)
                     {
-                        num1[i] = bs[num2 + i * 12] * 0x1000000u + bs[num2 + i * 12 + 1] * 0x10000u + bs[num2 + i * 12 + 2] * 0x100u + bs[num2 + i * 12 + 3];
+                        offsets[i] = bs[offsetStart + i * 12] * 0x1000000u + bs[offsetStart + i * 12 + 1] * 0x10000u + bs[offsetStart + i * 12 + 2] * 0x100u + bs[offsetStart + i * 12 + 3];
                     }
                 }
             }
             catch (Exception e) { }
-            return num1;
+            return offsets;
         }
         public UInt32[] TagSize()
         {
-            UInt32[] num1 = null;
-            Int32 num2 = 140;
-            UInt32 num3 = 0;
+            UInt32[] sizes = null;
+            Int32 sizeStart = 140;
+            UInt32 tagCount = 0;
 
             try
             {
-                num3 = TagCount();
-                if (num3 != 0 && bs != null)
+                tagCount = TagCount();
+                if (tagCount != 0 && bs != null)
                 {
-                    num1 = new UInt32[num3];
+                    sizes = new UInt32[tagCount];
                     for (Int32 i = 0; i < TagCount(); i++)
                     {
-                        num1[i] = bs[num2 + i * 12] * 0x1000000u + bs[num2 + i * 12 + 1] * 0x10000u + bs[num2 + i * 12 + 2] * 0x100u + bs[num2 + i * 12 + 3];
+                        sizes[i] = bs[sizeStart + i * 12] * 0x1000000u + bs[sizeStart + i * 12 + 1] * 0x10000u + bs[sizeStart + i * 12 + 2] * 0x100u + bs[sizeStart + i * 12 + 3];
                     }
                 }
             }
             catch (Exception e) { }
 
-            return num1;
+            return sizes;
         }
         /// <summary>
         /// Returns each tag's bytes as an uppercase hex string. TagSize and TagOffset are re-read
@@ -469,25 +467,25 @@ namespace DalreNo
         /// </summary>
         public string[] TagStr()
         {
-            string[] str1 = null; //hex
-            UInt32 num1 = 0;
+            string[] tagHex = null;
+            UInt32 tagCount = 0;
             try
             {
-                num1 = TagCount();
-                if (num1 != 0 && bs != null)
+                tagCount = TagCount();
+                if (tagCount != 0 && bs != null)
                 {
-                    str1 = new string[num1];
-                    for (Int32 i = 0; i < num1; i++)
+                    tagHex = new string[tagCount];
+                    for (Int32 i = 0; i < tagCount; i++)
                     {
                         for (Int32 j = 0; j < TagSize()[i]; j++)
                         {
-                            str1[i] += bs[TagOffset()[i] + j].ToString("X2");
+                            tagHex[i] += bs[TagOffset()[i] + j].ToString("X2");
                         }
                     }
                 }
             }
             catch (Exception e) { }
-            return str1;
+            return tagHex;
         }
         /// <summary>
         /// If there is no MHC2 tag, the result has null arrays and zero luminance. If there are
@@ -511,10 +509,10 @@ namespace DalreNo
                     // The MHC2 layout used here has the min and max luminance at +12 and +16, the
                     // matrix offset at +20, and three gain offsets at +24, +28 and +32, all
                     // relative to the tag start.
-                    hex2f32.num1 = (TagOffset()[i] + 12);
+                    hex2f32.offset = (TagOffset()[i] + 12);
                     mhc2tags.MinLuminance = hex2f32.output();
 
-                    hex2f32.num1 = (TagOffset()[i] + 16);
+                    hex2f32.offset = (TagOffset()[i] + 16);
                     mhc2tags.MaxLuminance = hex2f32.output();
 
                     float[,] cs = new float[4, 3];
@@ -522,12 +520,12 @@ namespace DalreNo
                     {
                         for (Int32 jj = 0; jj < 3; jj++)
                         {
-                            hex2i32.num1 = (TagOffset()[i] + 20);
+                            hex2i32.offset = (TagOffset()[i] + 20);
                             UInt32 dOffset = (UInt32)hex2i32.output();
                             // The matrix is stored row by row as 3 rows of 4 values, and it is
                             // transposed into cs[4,3]. For example, ii=3 and jj=1 reads the 8th
                             // value, which is row 1 column 3.
-                            hex2f32.num1 = (UInt32)(TagOffset()[i] + dOffset + (jj * 4 + ii) * 4);
+                            hex2f32.offset = (UInt32)(TagOffset()[i] + dOffset + (jj * 4 + ii) * 4);
                             cs[ii, jj] = hex2f32.output();
                         }
                     }
@@ -536,11 +534,11 @@ namespace DalreNo
                     double[] mhc2Gain = new double[3];
                     for (Int32 k = 0; k < 3; k++)
                     {
-                        hex2i32.num1 = (UInt32)(TagOffset()[i] + 24 + k * 4);
+                        hex2i32.offset = (UInt32)(TagOffset()[i] + 24 + k * 4);
                         UInt32 GainOffset = (UInt32)hex2i32.output();
                         // Each gain offset points to a sub-block whose first value sits 12 bytes
                         // in.
-                        hex2f32.num1 = TagOffset()[i] + GainOffset + 12;
+                        hex2f32.offset = TagOffset()[i] + GainOffset + 12;
                         mhc2Gain[k] = hex2f32.output();
                     }
                     mhc2tags.Gain = mhc2Gain;
@@ -568,7 +566,6 @@ namespace DalreNo
             {
                 if (bs != null && Gain != null)
                 {
-                    s2b = new byte[bs.Length];
                     s2b = bs;
                     for (Int32 i = 0; i < TagCount(); i++)
                     {
@@ -595,74 +592,74 @@ namespace DalreNo
         }
         public UInt32 TagCount()
         {
-            UInt32 num1 = 0;
+            UInt32 tagCount = 0;
             try
             {
                 if (bs != null)
                 {
-                    num1 = bs[128] * 0x1000000u + bs[129] * 0x10000u + bs[130] * 0x100u + bs[131];
+                    tagCount = bs[128] * 0x1000000u + bs[129] * 0x10000u + bs[130] * 0x100u + bs[131];
                 }
             }
             catch (Exception e) { }
-            return num1;
+            return tagCount;
         }
         public string[] TagSignature()
         {
-            string[] str1 = null;
-            Int32 num1 = 132;
+            string[] signatures = null;
+            Int32 signatureStart = 132;
             try
             {
                 if (TagCount() != 0 && bs != null)
                 {
-                    str1 = new string[(Int32)TagCount()];
+                    signatures = new string[(Int32)TagCount()];
                     for (Int32 i = 0; i < (Int32)TagCount(); i++)
                     {
-                        str1[i] = ((char)bs[num1 + i * 12]).ToString() + ((char)bs[num1 + i * 12 + 1]).ToString() + ((char)bs[num1 + i * 12 + 2]).ToString() + ((char)bs[num1 + i * 12 + 3]).ToString();
+                        signatures[i] = ((char)bs[signatureStart + i * 12]).ToString() + ((char)bs[signatureStart + i * 12 + 1]).ToString() + ((char)bs[signatureStart + i * 12 + 2]).ToString() + ((char)bs[signatureStart + i * 12 + 3]).ToString();
                     }
                 }
             }
             catch (Exception e) { }
-            return str1;
+            return signatures;
         }
         public UInt32[] TagOffset()
         {
-            UInt32[] num1 = null;
-            Int32 num2 = 136;
-            UInt32 num3 = 0;
+            UInt32[] offsets = null;
+            Int32 offsetStart = 136;
+            UInt32 tagCount = 0;
             try
             {
-                num3 = TagCount();
-                if (num3 != 0 && bs != null)
+                tagCount = TagCount();
+                if (tagCount != 0 && bs != null)
                 {
-                    num1 = new UInt32[num3];
-                    for (Int32 i = 0; i < num3; i++)
+                    offsets = new UInt32[tagCount];
+                    for (Int32 i = 0; i < tagCount; i++)
                     {
-                        num1[i] = bs[num2 + i * 12] * 0x1000000u + bs[num2 + i * 12 + 1] * 0x10000u + bs[num2 + i * 12 + 2] * 0x100u + bs[num2 + i * 12 + 3];
+                        offsets[i] = bs[offsetStart + i * 12] * 0x1000000u + bs[offsetStart + i * 12 + 1] * 0x10000u + bs[offsetStart + i * 12 + 2] * 0x100u + bs[offsetStart + i * 12 + 3];
                     }
                 }
             }
             catch (Exception e) { }
-            return num1;
+            return offsets;
         }
         public UInt32[] TagSize()
         {
-            UInt32[] num1 = null;
-            Int32 num2 = 140;
-            UInt32 num3 = 0;
+            UInt32[] sizes = null;
+            Int32 sizeStart = 140;
+            UInt32 tagCount = 0;
             try
             {
-                num3 = TagCount();
-                if (num3 != 0 && bs != null)
+                tagCount = TagCount();
+                if (tagCount != 0 && bs != null)
                 {
-                    num1 = new UInt32[num3];
-                    for (Int32 i = 0; i < num3; i++)
+                    sizes = new UInt32[tagCount];
+                    for (Int32 i = 0; i < tagCount; i++)
                     {
-                        num1[i] = bs[num2 + i * 12] * 0x1000000u + bs[num2 + i * 12 + 1] * 0x10000u + bs[num2 + i * 12 + 2] * 0x100u + bs[num2 + i * 12 + 3];
+                        sizes[i] = bs[sizeStart + i * 12] * 0x1000000u + bs[sizeStart + i * 12 + 1] * 0x10000u + bs[sizeStart + i * 12 + 2] * 0x100u + bs[sizeStart + i * 12 + 3];
                     }
                 }
             }
             catch (Exception e) { }
-            return num1;
+            return sizes;
         }
     }
     public class MHC2WGAIN

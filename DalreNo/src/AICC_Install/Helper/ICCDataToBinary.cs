@@ -14,8 +14,8 @@ namespace DalreNo.AICC_Install.Helper
         public string dmdd { get; set; }
 
         /// <summary>
-        /// Returns the same array as bs, patched in place, or null when bs is null. The new byte[]
-        /// allocated first is discarded, so callers see their input changed.
+        /// Returns the same array as bs, patched in place, or null when bs is null, so callers see
+        /// their input changed.
         /// </summary>
         public byte[] cs_dmdd_updated()
         {
@@ -24,7 +24,6 @@ namespace DalreNo.AICC_Install.Helper
             {
                 if (bs != null)
                 {
-                    x = new byte[bs.Length];
                     x = bs;
                     string[] TagSig = TagSignature();
                     uint tagCount = TagCount();

@@ -4,29 +4,29 @@ namespace DalreNo.AICC_Install.Helper
 {
     public class hex2float32
     {
-        public uint num1 { get; set; }
+        public uint offset { get; set; }
         public byte[] bs { get; set; }
 
         public float output()
         {
-            float num2 = 0;
+            float value = 0;
             try
             {
-                if (bs == null) return num2;
-                // Big-endian signed 16.16 value at offset num1; bytes 00 01 80 00 give 1.5. An
+                if (bs == null) return value;
+                // Big-endian signed 16.16 value at offset; bytes 00 01 80 00 give 1.5. An
                 // index past the end falls to the catch and yields 0.
-                num2 = bs[num1] * 256 + bs[num1 + 1] + (bs[num1 + 2] / 256f) + (bs[num1 + 3] / 65536f);
+                value = bs[offset] * 256 + bs[offset + 1] + (bs[offset + 2] / 256f) + (bs[offset + 3] / 65536f);
                 // Values at or above 32768 have the sign bit set, so subtracting 65536 gives
                 // two's-complement negatives.
-                if (num2 >= 32768f)
-                    num2 -= 65536;
-                return num2;
+                if (value >= 32768f)
+                    value -= 65536;
+                return value;
             }
             catch (Exception)
             {
-                num2 = 0;
+                value = 0;
             }
-            return num2;
+            return value;
         }
     }
 }

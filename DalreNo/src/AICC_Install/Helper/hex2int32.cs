@@ -4,7 +4,7 @@ namespace DalreNo.AICC_Install.Helper
 {
     public class hex2int32
     {
-        public uint num1 { get; set; }
+        public uint offset { get; set; }
         public byte[] bs { get; set; }
 
         public int output()
@@ -13,9 +13,9 @@ namespace DalreNo.AICC_Install.Helper
             try
             {
                 if (bs == null) return result;
-                // Reads four bytes big-endian from num1; bytes 00 00 01 00 give 256. A first byte
+                // Reads four bytes big-endian from offset; bytes 00 00 01 00 give 256. A first byte
                 // of 128 or more overflows into a negative int.
-                result = bs[num1] * 16777216 + bs[num1+1] * 65536 + bs[num1 + 2] * 256 + bs[num1 + 3];
+                result = bs[offset] * 16777216 + bs[offset+1] * 65536 + bs[offset + 2] * 256 + bs[offset + 3];
                 return result;
             }
             catch (Exception)
