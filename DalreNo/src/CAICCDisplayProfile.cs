@@ -202,38 +202,38 @@ namespace DalreNo
                     // Each row of the matrix is read as one primary, and x and y are taken from
                     // the first two entries of that row divided by the row's sum. A zero row sum
                     // gives NaN, or infinity when the dividend is not zero.
-                    float Xr = aiccFileInfo.nCIEXYZ_XYZ()[0, 0];
-                    float Xg = aiccFileInfo.nCIEXYZ_XYZ()[0, 1];
-                    float Xb = aiccFileInfo.nCIEXYZ_XYZ()[0, 2];
+                    float redX = aiccFileInfo.nCIEXYZ_XYZ()[0, 0];
+                    float redY = aiccFileInfo.nCIEXYZ_XYZ()[0, 1];
+                    float redZ = aiccFileInfo.nCIEXYZ_XYZ()[0, 2];
 
-                    float Yr = aiccFileInfo.nCIEXYZ_XYZ()[1, 0];
-                    float Yg = aiccFileInfo.nCIEXYZ_XYZ()[1, 1];
-                    float Yb = aiccFileInfo.nCIEXYZ_XYZ()[1, 2];
+                    float greenX = aiccFileInfo.nCIEXYZ_XYZ()[1, 0];
+                    float greenY = aiccFileInfo.nCIEXYZ_XYZ()[1, 1];
+                    float greenZ = aiccFileInfo.nCIEXYZ_XYZ()[1, 2];
 
-                    float Zr = aiccFileInfo.nCIEXYZ_XYZ()[2, 0];
-                    float Zg = aiccFileInfo.nCIEXYZ_XYZ()[2, 1];
-                    float Zb = aiccFileInfo.nCIEXYZ_XYZ()[2, 2];
+                    float blueX = aiccFileInfo.nCIEXYZ_XYZ()[2, 0];
+                    float blueY = aiccFileInfo.nCIEXYZ_XYZ()[2, 1];
+                    float blueZ = aiccFileInfo.nCIEXYZ_XYZ()[2, 2];
 
                     // Example: row 0.4361, 0.2225, 0.0139 sums to 0.6725, giving x 0.648 and y
                     // 0.331.
-                    m_Red_x = (float)(Xr / (Xr + Xg + Xb));
+                    m_Red_x = redX / (redX + redY + redZ);
                     m_Red_x = (float)(Math.Round(m_Red_x, 3));
 
-                    m_Red_y = (float)(Xg / (Xr + Xg + Xb));
+                    m_Red_y = redY / (redX + redY + redZ);
                     m_Red_y = (float)(Math.Round(m_Red_y, 3));
 
 
-                    m_Green_x = (float)(Yr / (Yr + Yg + Yb));
+                    m_Green_x = greenX / (greenX + greenY + greenZ);
                     m_Green_x = (float)(Math.Round(m_Green_x, 3));
 
-                    m_Green_y = (float)(Yg / (Yr + Yg + Yb));
+                    m_Green_y = greenY / (greenX + greenY + greenZ);
                     m_Green_y = (float)(Math.Round(m_Green_y, 3));
 
 
-                    m_Blue_x = (float)(Zr / (Zr + Zg + Zb));
+                    m_Blue_x = blueX / (blueX + blueY + blueZ);
                     m_Blue_x = (float)(Math.Round(m_Blue_x, 3));
 
-                    m_Blue_y = (float)(Zg / (Zr + Zg + Zb));
+                    m_Blue_y = blueY / (blueX + blueY + blueZ);
                     m_Blue_y = (float)(Math.Round(m_Blue_y, 3));
                 }
             }

@@ -1,5 +1,4 @@
 using System;
-using System.IO.Pipes;
 using System.Threading.Tasks;
 using RenroZa;
 using DalreNo;
@@ -41,22 +40,17 @@ internal class TalteTia
             CDisplay display = new(new CDisplayEDID(), new CAICCDisplayProfile());
             CDisplayController displayController = new(display);
 
-            Task<bool> displayController_task = displayController.InitializeAsync();
-            await displayController_task;
+            await displayController.InitializeAsync();
 
-            Task<ReApplyStatus> GetStatus_Task = displayController.GetStatus();
-            await GetStatus_Task;
-            ret = GetStatus_Task.Result;
+            ret = await displayController.GetStatus();
 
             // Reapply runs only for these two states; every other status is returned unchanged as
             // the exit code.
             if (ret == ReApplyStatus.DisplayReplaced || ret == ReApplyStatus.GfxDrvReInstalled)
             {
-                Task<bool> ReApply_Task = displayController.ReApply();
-                await ReApply_Task;
                 // A successful reapply reports None, so a clean run and a no-op run give the same
                 // exit code.
-                ret = ReApply_Task.Result == true ? ReApplyStatus.None : ReApplyStatus.GenericError;
+                ret = await displayController.ReApply() ? ReApplyStatus.None : ReApplyStatus.GenericError;
             }
         }
         catch (Exception ex)

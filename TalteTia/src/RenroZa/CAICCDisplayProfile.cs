@@ -68,7 +68,7 @@ namespace RenroZa
             {
                 e2t = new DalreNo.EDID_TRAN();
                 // Flattens the 2D EDID block in row-major order into one byte array.
-                e2t.raw = dd.Cast<byte>().ToArray<byte>();
+                e2t.raw = dd.Cast<byte>().ToArray();
                 return e2t;
             }
             catch (Exception e) { }
@@ -198,17 +198,17 @@ namespace RenroZa
 
                     // xy chromaticity is x = X/(X+Y+Z), rounded to 3 places. For example,
                     // X=0.4361, Y=0.2225, Z=0.0139 gives x≈0.640 and y≈0.330.
-                    m_Red_x = (float)(x / (x + y + z));
+                    m_Red_x = x / (x + y + z);
                     m_Red_x = (float)Math.Round(m_Red_x, 3);
-                    m_Red_y = (float)(y / (x + y + z));
+                    m_Red_y = y / (x + y + z);
                     m_Red_y = (float)Math.Round(m_Red_y, 3);
-                    m_Green_x = (float)(x1 / (x1 + y1 + z1));
+                    m_Green_x = x1 / (x1 + y1 + z1);
                     m_Green_x = (float)Math.Round(m_Green_x, 3);
-                    m_Green_y = (float)(y1 / (x1 + y1 + z1));
+                    m_Green_y = y1 / (x1 + y1 + z1);
                     m_Green_y = (float)Math.Round(m_Green_y, 3);
-                    m_Blue_x = (float)(x2 / (x2 + y2 + z2));
+                    m_Blue_x = x2 / (x2 + y2 + z2);
                     m_Blue_x = (float)Math.Round(m_Blue_x, 3);
-                    m_Blue_y = (float)(y2 / (x2 + y2 + z2));
+                    m_Blue_y = y2 / (x2 + y2 + z2);
                     m_Blue_y = (float)Math.Round(m_Blue_y, 3);
                 }
             }
