@@ -520,11 +520,9 @@ namespace DalreNo
                 // Read the EDID
                 byte[,] EDID_d2 = EdidRead2.EdidBlock();
 
-                EDID_TRAN EDID_R = new EDID_TRAN(checker);
-                // Each transform creates its own validator. The validator created above is only
-                // given to EDID_R's first instance, which is then replaced.
+                // Each transform creates its own validator.
                 EDID_e1 = await EDIDtransform(EDID_d1);
-                EDID_R = await EDIDtransform(EDID_d2);
+                EDID_TRAN EDID_R = await EDIDtransform(EDID_d2);
 
                 //Check EDID_e1 against YUZU limits
                 if (!EDID_e1.check())

@@ -80,7 +80,7 @@ namespace DalreNo
 
                         // To vaidate the Key in Hardware Id.
                         isMatchFound = (!string.IsNullOrEmpty(devicehardWareId)) &&
-                            devicehardWareId.Contains(Key) ? true : false;
+                            devicehardWareId.Contains(Key);
 
                         if (isMatchFound == true)
                         {

@@ -89,7 +89,7 @@ namespace DalreNo
                 colorStatus = await CheckDiffOfColorValues();
                 // Only NotMatching counts as replaced; None, returned when the registry values
                 // cannot be read or compared, is treated as not replaced.
-                bPanelReplaced = (colorStatus == ColorStatus.NotMatching) ? true : false;
+                bPanelReplaced = colorStatus == ColorStatus.NotMatching;
             }
             catch (Exception)
             {
@@ -134,8 +134,7 @@ namespace DalreNo
                 byte[,] edidRaw = (await EDID_READ2.Instance()).EdidBlock();
 
                 //Getting color profiles
-                EDID_TRAN edidTran = new EDID_TRAN();
-                edidTran = EDIDtransform(edidRaw);
+                EDID_TRAN edidTran = EDIDtransform(edidRaw);
 
                 //Allowing 3rd decimal precision
                 m_Red_x = Math.Round(edidTran.Red_x(), 3);
@@ -171,14 +170,14 @@ namespace DalreNo
             try
             {
                 string strVersion = string.Empty;
-                if (Common.CGenericUtility.GetCurrentVersion("SDRVersion",out strVersion))
+                if (Common.CGenericUtility.GetCurrentVersion(Common.Constants.RegKeySDRVersion, out strVersion))
                 {
                     StringBuilder systemPath = new StringBuilder(NativeMethods.MAX_PATH);
 
                     //Gets AICCP file name
                     if (systemPath != null)
                     {
-                        bStatus = (NativeMethods.GetSystemDirectory(systemPath, (uint)systemPath.Capacity) != 0) ? true : false;
+                        bStatus = NativeMethods.GetSystemDirectory(systemPath, (uint)systemPath.Capacity) != 0;
                         if (bStatus)
                         {
                             string strICCFilePath = systemPath + Common.Constants.WinColorDirectoryPathSuffix;
@@ -186,7 +185,7 @@ namespace DalreNo
                             // For example, with version "3" and product ID "1234" this yields
                             // prefix_<version prefix>3_<ICC prefix>1234_SDR plus the extension,
                             // placed under the system colour directory.
-                            m_AICCPProfileName = Common.Constants.AdaptiveICCProfilePrefix + "_" + Common.Constants.AICCProfileVersionPrefix + strVersion + "_" + Common.Constants.ICCFilePrefix + m_productID + "_SDR" + Common.Constants.ICCFileExtn;
+                            m_AICCPProfileName = Common.Constants.AdaptiveICCProfilePrefix + "_" + Common.Constants.AICCProfileVersionPrefix + strVersion + "_" + Common.Constants.ICCFilePrefix + m_productID + Common.Constants.SDR_ICCFileSuffix + Common.Constants.ICCFileExtn;
                             m_strAICCFilePath = strICCFilePath + m_AICCPProfileName;
                         }
                     }
@@ -211,7 +210,7 @@ namespace DalreNo
                 using (RegistryKey rKey = Registry.LocalMachine.OpenSubKey(regKey))
                     {
 
-                        bStatus = (rKey == null) ? false : true;
+                        bStatus = rKey != null;
 
                     }
                 });

@@ -45,17 +45,17 @@ namespace DalreNo
         {
             // Stays null if the copy throws, so the caller skips initialisation instead of
             // failing.
-            EDID_TRAN EDIDCLASS = null;
+            EDID_TRAN edidTran = null;
             try
             {
-                EDIDCLASS = new EDID_TRAN();
+                edidTran = new EDID_TRAN();
                 // Flattens the two-dimensional block in row-major order; a 2x128 block becomes 256
                 // bytes, row 0 first.
-                EDIDCLASS.raw = inputbytearr.Cast<Byte>().ToArray();
+                edidTran.raw = inputbytearr.Cast<Byte>().ToArray();
             }
             catch (Exception) { }
 
-            return EDIDCLASS;
+            return edidTran;
         }
 
         public async Task<bool> InitializeAsync()
@@ -66,19 +66,18 @@ namespace DalreNo
             try
             {
                 Byte[,] Result_array = await EDID_byte_bios();
-                EDID_TRAN EDIDCLASS = new EDID_TRAN();
-                EDIDCLASS = EDIDtransform(Result_array);
-                if (EDIDCLASS != null)
+                EDID_TRAN edidTran = EDIDtransform(Result_array);
+                if (edidTran != null)
                 {
                     // Rounding to three places means 0.6405 and 0.6404 compare as 0.641 and 0.640,
                     // so differences below that precision are ignored.
-                    m_Red_x = (float)Math.Round(EDIDCLASS.Red_x(), 3);
-                    m_Red_y = (float)Math.Round(EDIDCLASS.Red_y(), 3);
-                    m_Green_x = (float)Math.Round(EDIDCLASS.Green_x(), 3);
-                    m_Green_y = (float)Math.Round(EDIDCLASS.Green_y(), 3);
-                    m_Blue_x = (float)Math.Round(EDIDCLASS.Blue_x(), 3);
-                    m_Blue_y = (float)Math.Round(EDIDCLASS.Blue_y(), 3);
-                    m_productID = EDIDCLASS.ID_Product_Code();
+                    m_Red_x = (float)Math.Round(edidTran.Red_x(), 3);
+                    m_Red_y = (float)Math.Round(edidTran.Red_y(), 3);
+                    m_Green_x = (float)Math.Round(edidTran.Green_x(), 3);
+                    m_Green_y = (float)Math.Round(edidTran.Green_y(), 3);
+                    m_Blue_x = (float)Math.Round(edidTran.Blue_x(), 3);
+                    m_Blue_y = (float)Math.Round(edidTran.Blue_y(), 3);
+                    m_productID = edidTran.ID_Product_Code();
                     // Set only after every coordinate and the product code are stored; getters
                     // return zero before that.
                     m_bInitilaized = true;

@@ -10,7 +10,7 @@ namespace DalreNo
         public SDRAdaptiveICCProfile()
         {
             // The suffix marks the saved file as the standard-range variant of the base profile.
-            m_ICCFileSuffix = "_SDR";
+            m_ICCFileSuffix = Constants.SDR_ICCFileSuffix;
             m_ICCProfileType = ICCProfileType.SDR;
             // Falls back to version "1" when no stored SDR version exists or it is empty.
             InitializeSDRVersion();
@@ -18,13 +18,13 @@ namespace DalreNo
         public void InitializeSDRVersion()
         {
             string Version = string.Empty;
-            if (Common.CGenericUtility.GetCurrentVersion("SDRVersion", out Version) && !string.IsNullOrEmpty(Version))
+            if (Common.CGenericUtility.GetCurrentVersion(Constants.RegKeySDRVersion, out Version) && !string.IsNullOrEmpty(Version))
             {
                 m_CurrentAICCVersion = Version;
             }
             else
             {
-                m_CurrentAICCVersion = "1";
+                m_CurrentAICCVersion = Constants.SDRAICCProfileCurrentVersion;
             }
         }
         public override async Task<ICCProfileUpdateStatus> UpdateAsync()

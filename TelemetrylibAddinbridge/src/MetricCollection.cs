@@ -207,7 +207,7 @@ namespace TelemetrylibAddinbridge
                                             // Matching is case-insensitive because GetJsonLower
                                             // lowercases the value, so "True" and "TRUE" both read
                                             // as true.
-                                            _nEyeModeStatus = (value == "true") ? true : false;
+                                            _nEyeModeStatus = value == "true";
                                         }
                                     }
                                 }

@@ -97,7 +97,7 @@ namespace DalreNo.Common
                         {
                             string[] owners = localRegkey.GetValue(RegKeyOwners) as string[];
                             // check More than one current processID exists under this registry node, owners where holds current process IDs.
-                            status = (owners != null && (owners.Length > 1)) ? true : false;
+                            status = owners != null && owners.Length > 1;
                         }
                     }
                 }
