@@ -130,10 +130,10 @@ namespace DalreNo
         /// <returns>The new profile data, or null on failure</returns>
         private static byte[] ProduceMHC2tag(byte[] rawData, MHC2 MHC2data)
         {
-            byte[] rawdata = null;
+            byte[] newProfile = null;
             if ((rawData == null) || (rawData.Length == 0))
             {
-                return rawdata;
+                return newProfile;
             }
             try
             {
@@ -141,9 +141,9 @@ namespace DalreNo
                 int adjustBytes = (4 - rawData.Length % 4) % 4;// for length has to be multiple of 4 bytes, otherwise windows will fail to load the profile
                 // Example: a 500-byte base profile gives 500 + 132 + 12 + 0 = 644 bytes.
                 int MHC2tagDataLength = rawData.Length + MHC2dataSize + MHC2tagSize + adjustBytes;//adjust
-                rawdata = new byte[MHC2tagDataLength];
+                newProfile = new byte[MHC2tagDataLength];
 
-                ICC_Binary2String _Data = new ICC_Binary2String(rawdata);
+                ICC_Binary2String _Data = new ICC_Binary2String(newProfile);
                 ICC_Binary2String _Info = new ICC_Binary2String(rawData);
 
                 uint CurProfileTagCount = GetTagCount(rawData);
@@ -164,21 +164,21 @@ namespace DalreNo
 
                     // Moves all bytes from the end of the old tag table to the end of the base
                     // profile down by 12 bytes, clearing space for the new entry.
-                    Array.Copy(rawData, TagOffset, _Data.bs, TagOffset + MHC2tagSize, rawData.Length - 132 - (CurProfileTagCount - 1) * MHC2tagSize);
+                    Array.Copy(rawData, TagOffset, _Data.bs, TagOffset + MHC2tagSize, rawData.Length - MHC2TagStartOffset - (CurProfileTagCount - 1) * MHC2tagSize);
 
                     // Tag data goes at the end of the shifted original data plus padding, which
                     // matches the end of the new buffer minus the 132-byte element.
                     if (AddAllMHC2TagValues(TagOffset, (uint)(rawData.Length + MHC2tagSize + adjustBytes), MHC2data, ref _Data))
                     {
-                        rawdata = _Data.bs;
+                        newProfile = _Data.bs;
                     }
                 }
             }
             catch (Exception)
             {
-                rawdata = null;
+                newProfile = null;
             }
-            return rawdata;
+            return newProfile;
         }
         /// <summary>
         /// Order matters: the matrix and LUT writers read the offsets placed by the earlier steps,

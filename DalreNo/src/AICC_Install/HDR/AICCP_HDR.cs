@@ -104,34 +104,32 @@ namespace DalreNo.AICC_Install.HDR
                 /*
                  * Start calculating gain matrix
                  */
-                xy_XYZ s = new xy_XYZ();
-                XYZ_RGB_EOTF2084 d = new XYZ_RGB_EOTF2084();
+                xy_XYZ white = new xy_XYZ();
+                XYZ_RGB_EOTF2084 toPQ = new XYZ_RGB_EOTF2084();
 
-                ICC_Binary2StringMHC2Gain b = new ICC_Binary2StringMHC2Gain();
-                b.bs = raw;
-                MHC2GAIN g = new MHC2GAIN();
-                d.XR11 = cs.XR11();
-                d.XR12 = cs.XR12();
-                d.XR13 = cs.XR13();
-                d.XR21 = cs.XR21();
-                d.XR22 = cs.XR22();
-                d.XR23 = cs.XR23();
-                d.XR31 = cs.XR31();
-                d.XR32 = cs.XR32();
-                d.XR33 = cs.XR33();
+                MHC2GAIN gain = new MHC2GAIN();
+                toPQ.XR11 = cs.XR11();
+                toPQ.XR12 = cs.XR12();
+                toPQ.XR13 = cs.XR13();
+                toPQ.XR21 = cs.XR21();
+                toPQ.XR22 = cs.XR22();
+                toPQ.XR23 = cs.XR23();
+                toPQ.XR31 = cs.XR31();
+                toPQ.XR32 = cs.XR32();
+                toPQ.XR33 = cs.XR33();
                 // White point chromaticity x=0.3127, y=0.3290 (D65) at Y=1. It is converted to XYZ
                 // as the target for the PQ (ST 2084) inverse gains.
-                s.x = (double)0.31270000338554382;
-                s.y = (double)0.32899999618530273;
-                s.Y = 1.0;
-                d.X = s.X();
-                d.Y = s.Y;
-                d.Z = s.Z();
+                white.x = 0.31270000338554382;
+                white.y = 0.32899999618530273;
+                white.Y = 1.0;
+                toPQ.X = white.X();
+                toPQ.Y = white.Y;
+                toPQ.Z = white.Z();
 
-                g.CR = (float)d.IGR();
-                g.CG = (float)d.IGG();
-                g.CB = (float)d.IGB();
-                double[] Gains = new double[] { g.R_gain(), g.G_gain(), g.B_gain() };
+                gain.CR = (float)toPQ.IGR();
+                gain.CG = (float)toPQ.IGG();
+                gain.CB = (float)toPQ.IGB();
+                double[] Gains = new double[] { gain.R_gain(), gain.G_gain(), gain.B_gain() };
                 mg.Gain = Gains;
             }
             catch (Exception ex)

@@ -90,7 +90,7 @@ namespace DalreNo.AICC_Install.Helper
             {
                 if (this.bs != null)
                 {
-                    x = this.bs[128] * (uint)(16777216) + this.bs[129] * 65536u + this.bs[130] * 256u + this.bs[131];
+                    x = this.bs[128] * 16777216u + this.bs[129] * 65536u + this.bs[130] * 256u + this.bs[131];
                 }
             }
             catch (Exception ex)
@@ -148,7 +148,7 @@ namespace DalreNo.AICC_Install.Helper
                     uiArr = new uint[tagCount];
                     for (int i = 0; i < (int)tagCount; i++)
                     {
-                        uiArr[i] = this.bs[Indx + 12 * i] * (uint)(16777216) +
+                        uiArr[i] = this.bs[Indx + 12 * i] * 16777216u +
                              this.bs[Indx + 12 * i + 1] * 65536u +
                              this.bs[Indx + 12 * i + 2] * 256u +
                              this.bs[Indx + 12 * i + 3];
@@ -178,7 +178,7 @@ namespace DalreNo.AICC_Install.Helper
                     uiArr = new uint[tagCount];
                     for (int i = 0; i < (int)tagCount; i++)
                     {
-                        uiArr[i] = this.bs[Indx + 12 * i] * (uint)(16777216) +
+                        uiArr[i] = this.bs[Indx + 12 * i] * 16777216u +
                              this.bs[Indx + 12 * i + 1] * 65536u +
                              this.bs[Indx + 12 * i + 2] * 256u +
                              this.bs[Indx + 12 * i + 3];
