@@ -49,7 +49,6 @@ namespace DalreNo
                         status = (await controller.ReApply() == true) ? ICCProfileUpdateStatus.Success : ICCProfileUpdateStatus.Fail;
                     }
                 }
-                controller = null;
             }
             catch (Exception ex)
             {

@@ -118,7 +118,6 @@ namespace DalreNo
         private async Task<bool> UpdateUserInstallState()
         {
             bool bStatus = true;
-            ICCProfileUpdateStatus updateStatus = ICCProfileUpdateStatus.Success;
 
             try
             {
@@ -126,9 +125,7 @@ namespace DalreNo
                 {
                     //fresh iss install
                     bStatus = await WriteUsrInstallState();
-                    // updateStatus is never changed from Success, so the result depends only on
-                    // bStatus.
-                    return bStatus && (updateStatus == ICCProfileUpdateStatus.Success);
+                    return bStatus;
                 }
 
             }
@@ -136,7 +133,7 @@ namespace DalreNo
             {
                 bStatus = false;
             }
-            return bStatus && (updateStatus == ICCProfileUpdateStatus.Success);
+            return bStatus;
         }
         /// <summary>
         /// Enabled only when the machine-wide value converts to exactly 1; a missing key keeps the
@@ -205,7 +202,7 @@ namespace DalreNo
                                 aiccpSvc.Start();
                                 aiccpSvc.WaitForStatus(ServiceControllerStatus.Running, Constants.AICCPLoaderServiceStartTimeout);
                             }
-                            aiccpSvc.ExecuteCommand((int)Constants.ReApplyServiceCMD);
+                            aiccpSvc.ExecuteCommand(Constants.ReApplyServiceCMD);
                         }
                     }
                 });

@@ -8,22 +8,22 @@ namespace DalreNo
     /// </summary>
     class AdaptiveICCProfileFactory : IAdaptiveICCProfileFactory
     {
-        public AbstractAdaptiveICCProfile Create(ICCProfileType x)
+        public AbstractAdaptiveICCProfile Create(ICCProfileType profileType)
         {
-            AbstractAdaptiveICCProfile y = null;
-            switch (x)
+            AbstractAdaptiveICCProfile profile = null;
+            switch (profileType)
             {
                 case ICCProfileType.SDR:
-                    y = new SDRAdaptiveICCProfile();
+                    profile = new SDRAdaptiveICCProfile();
                     break;
                 case ICCProfileType.HDR:
-                    y = new HDRAdaptiveICCProfile();
+                    profile = new HDRAdaptiveICCProfile();
                     break;
                 default:
-                    y = null;
+                    profile = null;
                     break;
             }
-            return y;
+            return profile;
         }
     }
 }

@@ -2,7 +2,6 @@ using AICCCoreComponent;
 using DalreNo.AICC_Install.Helper;
 using DalreNo.Common;
 using Microsoft.Win32;
-using System.IO.Compression;
 
 namespace DalreNo
 {

@@ -21,10 +21,10 @@ namespace DalreNo
         /// </returns>
         public static bool IsPresent(string Key)
         {
-            return Initialize(Key);
+            return FindDevice(Key);
         }
 
-        private static bool Initialize(string Key)
+        private static bool FindDevice(string Key)
         {
             uint regProperty = 0;
             IntPtr deviceArray = NativeMethods.INVALID_HANDLE_VALUE;

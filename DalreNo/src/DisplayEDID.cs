@@ -70,9 +70,7 @@ namespace DalreNo
                 // Reads the panel's identification block through the shared reader instance; any
                 // failure here or below leaves the earlier values in place and reports false.
                 byte[,] edid_raw = (await EDID_READ2.Instance()).EdidBlock();
-                EDID_TRAN edid = new EDID_TRAN();
-
-                edid = EDIDtransform(edid_raw);
+                EDID_TRAN edid = EDIDtransform(edid_raw);
 
                 // Chromaticity values are kept to three decimals, matching the rounding used for
                 // the profile values so the two sets can be compared directly.

@@ -44,9 +44,9 @@ namespace DalreNo
                 {
                     // Copies exactly 128 bytes. A shorter returned array throws partway and ends
                     // in the catch.
-                    for (int bs = 0; bs < 128; bs++)
+                    for (int index = 0; index < 128; index++)
                     {
-                        m_EDIDBytes[0, bs] = EDID_EDID128_RAW_Block0[bs];
+                        m_EDIDBytes[0, index] = EDID_EDID128_RAW_Block0[index];
                     }
                 }
             }

@@ -1,5 +1,3 @@
-using System.Numerics;
-using System.Security.Cryptography;
 namespace DalreNo
 {
     /// <summary>

@@ -23,8 +23,8 @@ namespace DalreNo
         /// Example: a ratio of 0.81 with gamma 2 gives 0.9. If gamma is 0 the exponent is infinity,
         /// so any ratio below 1 gives 0.
         /// </summary>
-        public double R_gain() { return (double)Math.Pow(CR / CRGB_max(),1/gamma); }
-        public double G_gain() { return (double)Math.Pow(CG / CRGB_max(), 1 / gamma); }
-        public double B_gain() { return (double)Math.Pow(CB / CRGB_max(), 1 / gamma); }
+        public double R_gain() { return Math.Pow(CR / CRGB_max(),1/gamma); }
+        public double G_gain() { return Math.Pow(CG / CRGB_max(), 1 / gamma); }
+        public double B_gain() { return Math.Pow(CB / CRGB_max(), 1 / gamma); }
     }
 }

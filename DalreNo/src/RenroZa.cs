@@ -142,10 +142,10 @@ namespace DalreNo
         private RenroZa.Interface.IAICCDisplayProfile m_AICCProfile;
         private bool m_bInitialized;
 
-        public CDisplay(IDisplayEDID x , RenroZa.Interface.IAICCDisplayProfile y)
+        public CDisplay(IDisplayEDID displayEDID, RenroZa.Interface.IAICCDisplayProfile aiccProfile)
         {
-            m_displayEDID = x;
-            m_AICCProfile = y;
+            m_displayEDID = displayEDID;
+            m_AICCProfile = aiccProfile;
             m_bInitialized = false;
 
         }
@@ -314,9 +314,9 @@ namespace DalreNo
 
 
 
-        public CDisplayController(IDisplay x)
+        public CDisplayController(IDisplay display)
         {
-            m_display = x;
+            m_display = display;
             m_bInitialized = false;
            
         }

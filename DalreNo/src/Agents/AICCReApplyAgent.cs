@@ -20,10 +20,10 @@ namespace DalreNo.Agents
                 Status = GetAgentDetails(out appPath, out cmdLine);
                 if (Status && !string.IsNullOrEmpty(appPath)) 
                 {
-                    var factory = new AICCCoreComponent.AICCCore();
-                    if (factory != null)
+                    var aiccCore = new AICCCoreComponent.AICCCore();
+                    if (aiccCore != null)
                     {
-                        Status = await factory.CreateReApplyAgentTask(appPath, cmdLine);
+                        Status = await aiccCore.CreateReApplyAgentTask(appPath, cmdLine);
                     }
                 }
                 

@@ -1,6 +1,5 @@
 using DalreNo.AICC_Install.Helper;
 using System;
-using System.Security.Cryptography;
 using System.Threading.Tasks;
 
 namespace DalreNo.AICC_Install.HDR
