@@ -304,7 +304,7 @@ namespace DalreNo
         /// <summary>
         /// Header size field at bytes 0-3, big-endian. Example: 00 00 0C 48 gives 3144.
         /// </summary>
-        public uint Profile_size2()
+        public uint Profile_header_size()
         {
             uint size = 0;
             try
@@ -990,7 +990,7 @@ namespace DalreNo
         /// <returns></returns>
         public int Lumi()
         {
-            int lowlimit = 0;
+            int luminance = 0;
             try
             {
                 if (this.bs != null)
@@ -1001,14 +1001,14 @@ namespace DalreNo
                         {
                             // Reads only the top two bytes of the lumi Y value, which is its
                             // integer part. A later duplicate lumi tag overwrites an earlier one.
-                            lowlimit = (Int32)this.bs[this.TagOffset()[a] + 0b01100] * 256 + (Int32)this.bs[this.TagOffset()[a] + 0b01101];
+                            luminance = (Int32)this.bs[this.TagOffset()[a] + 0b01100] * 256 + (Int32)this.bs[this.TagOffset()[a] + 0b01101];
                         }
                     }
                 }
             }
             catch (Exception ex)
             { }
-            return lowlimit;
+            return luminance;
         }
         public string dmdd()
         {
