@@ -417,7 +417,7 @@ namespace DalreNo
             {
                 if (bs != null)
                 {
-                    time = (Int32)bs[24 + 0b00] * 256 + (Int32)bs[24 + 0b01];
+                    time = bs[24 + 0b00] * 256 + bs[24 + 0b01];
                 }
             }
             catch (Exception ex)
@@ -433,7 +433,7 @@ namespace DalreNo
             {
                 if (bs != null)
                 {
-                    time = (Int32)bs[26 + 0b00] * 256 + (Int32)bs[26 + 0b01];
+                    time = bs[26 + 0b00] * 256 + bs[26 + 0b01];
                 }
             }
             catch (Exception ex)
@@ -449,7 +449,7 @@ namespace DalreNo
             {
                 if (bs != null)
                 {
-                    time = (Int32)bs[28 + 0b00] * 256 + (Int32)bs[28 + 0b01];
+                    time = bs[28 + 0b00] * 256 + bs[28 + 0b01];
                 }
             }
             catch (Exception ex)
@@ -465,7 +465,7 @@ namespace DalreNo
             {
                 if (bs != null)
                 {
-                    time = (Int32)bs[30 + 0b00] * 256 + (Int32)bs[30 + 0b01];
+                    time = bs[30 + 0b00] * 256 + bs[30 + 0b01];
                 }
             }
             catch (Exception ex)
@@ -481,7 +481,7 @@ namespace DalreNo
             {
                 if (bs != null)
                 {
-                    time = (Int32)bs[32 + 0b00] * 256 + (Int32)bs[32 + 0b01];
+                    time = bs[32 + 0b00] * 256 + bs[32 + 0b01];
                 }
             }
             catch (Exception ex)
@@ -497,7 +497,7 @@ namespace DalreNo
             {
                 if (bs != null)
                 {
-                    time = (Int32)bs[34 + 0b00] * 256 + (Int32)bs[34 + 0b01];
+                    time = bs[34 + 0b00] * 256 + bs[34 + 0b01];
                 }
             }
             catch (Exception ex)
@@ -1001,7 +1001,7 @@ namespace DalreNo
                         {
                             // Reads only the top two bytes of the lumi Y value, which is its
                             // integer part. A later duplicate lumi tag overwrites an earlier one.
-                            luminance = (Int32)this.bs[this.TagOffset()[a] + 0b01100] * 256 + (Int32)this.bs[this.TagOffset()[a] + 0b01101];
+                            luminance = this.bs[this.TagOffset()[a] + 0b01100] * 256 + this.bs[this.TagOffset()[a] + 0b01101];
                         }
                     }
                 }

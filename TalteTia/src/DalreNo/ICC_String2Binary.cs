@@ -573,7 +573,7 @@ namespace DalreNo
                         {
                             for (Int32 j = 0; j < 3; j++)
                             {
-                                Int32 MHC2gain = (Int32)s2b[TagOffset()[i] + 24 + j * 4] * 0x1000000 + (Int32)s2b[TagOffset()[i] + 25 + j * 4] * 0x10000 + (Int32)s2b[TagOffset()[i] + 26 + j * 4] * 0x100 + (Int32)s2b[TagOffset()[i] + 27 + j * 4];
+                                Int32 MHC2gain = s2b[TagOffset()[i] + 24 + j * 4] * 0x1000000 + s2b[TagOffset()[i] + 25 + j * 4] * 0x10000 + s2b[TagOffset()[i] + 26 + j * 4] * 0x100 + s2b[TagOffset()[i] + 27 + j * 4];
                                 Int32 cs = (Int32)TagOffset()[i] + MHC2gain;
                                 // The encoding matches hex2float32 (s15Fixed16). For example, a
                                 // gain of 0.75 writes 00 00 C0 00.
